@@ -12,7 +12,7 @@ public class AppStateFlowEvaluator : MonoBehaviour {
 	public static bool EvaluateStateChange(AppState oldState, AppState newState) {
 
 		switch (oldState) {
-			case AppState.None:
+			case AppState.none:
 				if(newState != AppState.MainMenu && newState != AppState.Game && newState != AppState.SplashScreen) {
 					return false;
 				}

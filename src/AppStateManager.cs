@@ -299,7 +299,7 @@ public class AppStateManager : MonoBehaviour
         if (!sceneProperties[state].isLoaded)
         {
             Debug.Log("Load scene " + state);
-            SceneManager.LoadScene(sceneProperties[state].name, LoadSceneMode.Additive);
+            UnityEngine.SceneManagement.SceneManager.LoadScene(sceneProperties[state].name, LoadSceneMode.Additive);
             sceneProperties[state].isLoaded = true;
         }
     }
@@ -308,7 +308,7 @@ public class AppStateManager : MonoBehaviour
         if (sceneProperties[state].isLoaded)
         {
             Debug.Log("Unload scene " + state);
-            SceneManager.UnloadScene(sceneProperties[state].name);
+            UnityEngine.SceneManagement.SceneManager.UnloadScene(sceneProperties[state].name);
             sceneProperties[state].isLoaded = false;
         }
         // The state is always removed from the queue, even if its scene was not loaded, so

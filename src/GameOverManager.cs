@@ -116,7 +116,7 @@ public class GameOverManager : SceneManagerBase
 
     protected override void ScreenFadeListener(ScreenFadeManager.ScreenFadeEvent evt)
     {
-        if (evt == ScreenFadeManager.ScreenFadeEvent.FADE_IN)
+        if (evt == ScreenFadeManager.ScreenFadeEvent.onFadeIn)
         {
             // The listener is removed first so that it handles only one fade. Game is then
             // unloaded, so Replay gets a fresh scene from SetNewState.

@@ -95,7 +95,7 @@ public class InputController : MonoBehaviour {
 			}
 
 			if (Input.GetKeyDown (KeyCode.P)) {
-				GameManager.Instance.PauseGame();
+				GameManager.Instance.PauseGame(null);
 			}
 		}
 	}

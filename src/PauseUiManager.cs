@@ -202,7 +202,7 @@ public class PauseUiManager : SceneManagerBase
     }
 
     /// <summary>
-    /// The listener is added before the fade starts so it receives ON_FADE_IN_COMPLETE.
+    /// The listener is added before the fade starts so it receives onFadeIn.
     /// </summary>
     private void InitialiseEndGame()
     {
@@ -212,7 +212,7 @@ public class PauseUiManager : SceneManagerBase
 
     protected override void ScreenFadeListener(ScreenFadeManager.ScreenFadeEvent evt)
     {
-        if (evt == ScreenFadeManager.ScreenFadeEvent.ON_FADE_IN_COMPLETE)
+        if (evt == ScreenFadeManager.ScreenFadeEvent.onFadeIn)
         {
             // Unsubscribes so later fades in other scenes do not trigger this menu change again.
             ScreenFadeManager.onScreenFadeEventComplete -= this.ScreenFadeListener;

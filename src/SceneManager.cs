@@ -159,7 +159,7 @@ public class SceneManager : MonoBehaviour
         }
 
         if (GameManager.Instance.gameStatsVO.distance > 50)
-            GameManager.Instance.HideToomEntrance();
+            GameManager.Instance.HideNorrinoEntrance();
 
         SceneElement last = (sceneElements.Count > 0) ? sceneElements[sceneElements.Count - 1] : null;
 
@@ -476,7 +476,7 @@ public class SceneManager : MonoBehaviour
                 break;
             }
             CellContent cell = sceneElement.GetObstacleCellContent(sceneSegment, sceneElement.Progress, obstacleLookAheadCellCount);
-            if (cell.ContentType == CellContent.ECellContentType.NONE)
+            if (cell.ContentType == CellContent.ECellContentType.EMPTY)
             {
                 break;
             }

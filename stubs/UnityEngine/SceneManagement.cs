@@ -1,0 +1,80 @@
+// Stand-in for the Unity engine's UnityEngine.SceneManagement: additive loads run the builder the host registered at the end of the frame.
+namespace UnityEngine.SceneManagement
+{
+    public enum LoadSceneMode
+    {
+        Single = 0,
+        Additive = 1
+    }
+
+    public struct Scene
+    {
+        readonly int m_Handle;
+
+        internal Scene(int handle)
+        {
+            m_Handle = handle;
+        }
+
+        public int handle
+        {
+            get { return m_Handle; }
+        }
+
+        public string name
+        {
+            get { return Engine.SceneName(m_Handle); }
+        }
+
+        public bool isLoaded
+        {
+            get { return Engine.SceneLoaded(m_Handle); }
+        }
+
+        public bool IsValid()
+        {
+            return m_Handle > 0;
+        }
+
+        public static bool operator ==(Scene a, Scene b) { return a.m_Handle == b.m_Handle; }
+        public static bool operator !=(Scene a, Scene b) { return a.m_Handle != b.m_Handle; }
+        public override bool Equals(object other) { return other is Scene s && s.m_Handle == m_Handle; }
+        public override int GetHashCode() { return m_Handle; }
+    }
+
+    public static class SceneManager
+    {
+        public static int sceneCount
+        {
+            get { return Engine.LoadedScenes().Count; }
+        }
+
+        public static Scene GetSceneAt(int index)
+        {
+            return Engine.LoadedScenes()[index];
+        }
+
+        public static Scene GetActiveScene()
+        {
+            return Engine.ActiveScene;
+        }
+
+        public static void LoadScene(string sceneName)
+        {
+            LoadScene(sceneName, LoadSceneMode.Single);
+        }
+
+        public static void LoadScene(string sceneName, LoadSceneMode mode)
+        {
+            Engine.RequestLoad(sceneName, mode);
+        }
+
+        /// <summary>
+        /// Destroys the scene's objects at once.
+        /// </summary>
+        public static bool UnloadScene(string sceneName)
+        {
+            return Engine.UnloadByName(sceneName);
+        }
+    }
+}

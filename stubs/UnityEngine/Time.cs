@@ -1,0 +1,38 @@
+// Stand-in for the Unity engine's Time: advanced by Engine.Step.
+namespace UnityEngine
+{
+    public static class Time
+    {
+        static float s_TimeScale = 1f;
+
+        public static float time { get; private set; }
+        public static float deltaTime { get; private set; }
+        public static float unscaledTime { get; private set; }
+        public static float unscaledDeltaTime { get; private set; }
+        public static float realtimeSinceStartup { get; private set; }
+        public static int frameCount { get; private set; }
+
+        public static float timeScale
+        {
+            get { return s_TimeScale; }
+            set { s_TimeScale = value < 0f ? 0f : value; }
+        }
+
+        internal static void Advance(float dt)
+        {
+            frameCount++;
+            unscaledDeltaTime = dt;
+            deltaTime = dt * s_TimeScale;
+            time += deltaTime;
+            unscaledTime += dt;
+            realtimeSinceStartup += dt;
+        }
+
+        internal static void Reset()
+        {
+            s_TimeScale = 1f;
+            time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = 0f;
+            frameCount = 0;
+        }
+    }
+}
