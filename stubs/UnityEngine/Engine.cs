@@ -85,12 +85,14 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// One frame of dt seconds, in Unity's order.
+        /// One frame of dt seconds, in Unity's order. Scenes requested by LoadScene load at the start of the next
+        /// frame, so their objects have started before that frame is shown.
         /// </summary>
         public static void Step(float dt)
         {
             FlushDestroys();
             Time.Advance(dt);
+            ProcessPendingLoads();
             s_Phase = Phase.Physics;
             Physics.Step();
             s_Phase = Phase.Start;
@@ -114,7 +116,6 @@ namespace UnityEngine
             FlushDestroys();
             s_Phase = Phase.EndOfFrame;
             RunCoroutines(true);
-            ProcessPendingLoads();
             Input.EndFrame();
             FlushDestroys();
             s_Behaviours.RemoveAll(b => !b.IsAlive);
@@ -600,7 +601,7 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Loads requested during this frame run now; loads requested by those scenes wait for the next frame.
+        /// Loads requested before this frame run now; loads requested by those scenes wait for the next frame.
         /// </summary>
         static void ProcessPendingLoads()
         {
