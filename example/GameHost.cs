@@ -169,8 +169,9 @@ public sealed class GameHost
     }
 
     /// <summary>
-    /// The app state, the loaded scenes, every visible text with its object's name, the visible images that show a
-    /// named state sprite, and the clickable buttons (with the name of the sprite they show, when it has one).
+    /// The app state, the loaded scenes, the runner's lane position and height, every visible text with its object's
+    /// name, the visible images that show a named state sprite, and the clickable buttons (with the name of the
+    /// sprite they show, when it has one).
     /// </summary>
     public string Screen()
     {
@@ -184,6 +185,13 @@ public sealed class GameHost
         {
             if (Visible(text) && text.text.Length > 0)
                 sb.Append("  ").Append(text.name).Append(": ").Append(text.text.Replace("\n", " ")).Append('\n');
+        }
+        RunnerController runner = UnityEngine.Object.FindObjectOfType<RunnerController>();
+        if (runner != null)
+        {
+            Vector3 p = runner.transform.position;
+            sb.Append("runner: x ").Append(p.x.ToString("0.00", CultureInfo.InvariantCulture)).Append(", height ")
+                .Append(p.y.ToString("0.00", CultureInfo.InvariantCulture)).Append('\n');
         }
         List<string> images = new List<string>();
         foreach (Image image in UnityEngine.Object.FindObjectsOfType<Image>())

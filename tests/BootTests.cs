@@ -1,16 +1,14 @@
-using UnityEngine;
 using Xunit;
-
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 public class BootTests
 {
     [Fact]
     public void StartReachesTheMainMenu()
     {
-        GameHost game = new GameHost();
+        GameHost game = TestGame.Start();
         game.Wait(3f);
         Assert.Equal(AppState.MainMenu, game.State);
-        Assert.Empty(Engine.Exceptions);
+        Assert.Contains("buttons: Play, Credits", game.Screen());
+        Assert.Empty(UnityEngine.Engine.Exceptions);
     }
 }
