@@ -81,7 +81,8 @@ namespace UnityEngine
 
         /// <summary>
         /// A pair counts when both are live, one is a trigger and one has a rigidbody. Entering and leaving
-        /// overlaps send the messages to both objects; a pair whose collider goes away ends without a message.
+        /// overlaps send the messages to both objects; a pair whose collider goes away (also during this step's
+        /// messages) ends without a message.
         /// </summary>
         internal static void Step()
         {
@@ -103,9 +104,11 @@ namespace UnityEngine
                     now.Add(Key(a, b));
                 }
             }
-            foreach ((Collider a, Collider b) in now)
+            foreach ((Collider a, Collider b) in new List<(Collider, Collider)>(now))
             {
-                if (!s_Overlaps.Contains((a, b)))
+                if (!a.Live || !b.Live)
+                    now.Remove((a, b));
+                else if (!s_Overlaps.Contains((a, b)))
                     SendBoth(a, b, true);
             }
             foreach ((Collider a, Collider b) in s_Overlaps)

@@ -18,7 +18,7 @@ namespace UnityEngine
         static string s_Path;
 
         /// <summary>
-        /// The setting naming the prefs file; setting it loads that file when it exists. Null keeps prefs in memory only.
+        /// The setting naming the prefs file; setting it loads that file when it exists and is not empty. Null keeps prefs in memory only.
         /// </summary>
         public static string path
         {
@@ -26,7 +26,7 @@ namespace UnityEngine
             set
             {
                 s_Path = value;
-                s_Store = value != null && File.Exists(value) ? JsonSerializer.Deserialize<Store>(File.ReadAllText(value)) : new Store();
+                s_Store = value != null && File.Exists(value) && new FileInfo(value).Length > 0 ? JsonSerializer.Deserialize<Store>(File.ReadAllText(value)) : new Store();
             }
         }
 
