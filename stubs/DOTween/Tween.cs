@@ -247,11 +247,12 @@ namespace DG.Tweening
     public static class TweenExtensions
     {
         /// <summary>
-        /// With complete the tween jumps to its end and calls OnComplete; otherwise it just stops.
+        /// With complete the tween jumps to its end and calls OnComplete; otherwise it just stops. A null tween is
+        /// ignored, as in DOTween.
         /// </summary>
         public static void Kill(this Tween t, bool complete = false)
         {
-            if (!t.m_Active)
+            if (t == null || !t.m_Active)
                 return;
             if (complete)
             {
