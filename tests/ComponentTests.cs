@@ -1,4 +1,3 @@
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -8,20 +7,6 @@ using Xunit;
 /// </summary>
 public class ComponentTests
 {
-    static void SetField(object target, string field, object value)
-    {
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
-    }
-
-    static RectTransform Ui(string name, Transform parent, float width, float height)
-    {
-        RectTransform rect = (RectTransform)new GameObject(name, typeof(RectTransform)).transform;
-        if (parent != null)
-            rect.SetParent(parent, false);
-        rect.sizeDelta = new Vector2(width, height);
-        return rect;
-    }
-
     static void AssertNear(Vector3 expected, Vector3 actual)
     {
         Assert.True(Vector3.Distance(expected, actual) < 1e-3f, "expected " + expected + ", got " + actual);
@@ -85,11 +70,11 @@ public class ComponentTests
     public void MoveElementToPositionSlidesPastTheParentEdgeHidesAndReplays()
     {
         GameHost game = new GameHost();
-        RectTransform parent = Ui("Parent", null, 300f, 100f);
-        RectTransform element = Ui("Element", parent, 50f, 50f);
+        RectTransform parent = Build.Ui("Parent", null, 300f, 100f);
+        RectTransform element = Build.Ui("Element", parent, 50f, 50f);
         Image image = element.gameObject.AddComponent<Image>();
         MoveElementToPosition move = element.gameObject.AddComponent<MoveElementToPosition>();
-        SetField(move, "m_image", image);
+        Build.Set(move, "m_image", image);
         move.moveTo = MoveElementToPosition.MoveTo.end;
 
         float furthest = 0f;
@@ -187,15 +172,15 @@ public class ComponentTests
     public void ScrollViewContentFitterSizesTheContentToItsRows()
     {
         new GameHost();
-        RectTransform view = Ui("View", null, 200f, 50f);
+        RectTransform view = Build.Ui("View", null, 200f, 50f);
         ScrollViewContentFitter fitter = view.gameObject.AddComponent<ScrollViewContentFitter>();
-        RectTransform content = Ui("Content", view, 200f, 50f);
+        RectTransform content = Build.Ui("Content", view, 200f, 50f);
         GridLayoutGroup grid = content.gameObject.AddComponent<GridLayoutGroup>();
         grid.constraintCount = 3;
         grid.cellSize = new Vector2(60f, 100f);
         grid.spacing = new Vector2(10f, 10f);
         for (int i = 0; i < 7; i++)
-            Ui("Cell" + i, content, 60f, 100f);
+            Build.Ui("Cell" + i, content, 60f, 100f);
         fitter.m_contentGrid = grid;
 
         fitter.calculateHeight();

@@ -124,9 +124,7 @@ public class MenuJobTests
     public void ProjectsBrowseShowCostsRefuseBuildSpendResourcesAndToggleHorse()
     {
         GameHost game = TestGame.Start(RuntimePlatform.Android, null, true);
-        PlayerPrefs.SetFloat(Preferences.resourcesTools, 30f);
-        PlayerPrefs.SetFloat(Preferences.resourcesSupplies, 30f);
-        PlayerPrefs.SetFloat(Preferences.resourcesDecorations, 30f);
+        TestGame.SetTotals(30f, 30f, 30f);
         Assert.True(game.WaitFor(() => game.Click("Projects"), 5f));
         Assert.True(game.WaitFor(() => game.State == AppState.Projects && Shows(game, "ToolsCost["), 5f));
         ScrollRectSnap pages = TestGame.Find<ScrollRectSnap>("ProjectsScrollView");

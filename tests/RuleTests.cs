@@ -11,18 +11,6 @@ using Xunit;
 /// </summary>
 public class RuleTests
 {
-    static void StoreProject(string id, bool bought, bool active)
-    {
-        Preferences.SetProjectState(id, new ProjectPreferenceSerializer(id, bought, active).ToJson());
-    }
-
-    static void SetTotals(float supplies, float tools, float decorations)
-    {
-        PlayerPrefs.SetFloat(Preferences.resourcesSupplies, supplies);
-        PlayerPrefs.SetFloat(Preferences.resourcesTools, tools);
-        PlayerPrefs.SetFloat(Preferences.resourcesDecorations, decorations);
-    }
-
     static ProjectDefinition Definition(string id)
     {
         return ProjectManager.Instance.ProjectDefinitionCollection.projectDefinitions.First(d => d.projectID == id);
@@ -43,17 +31,17 @@ public class RuleTests
         Assert.Equal(ProjectManager.ProjectBuildState.NOT_ENOUGH_RESOURCES, projects.CheckIfProjectCanBeBuild(fountain));
 
         // Cost 10/10/10: plenty of two resources does not make up for the third.
-        SetTotals(100f, 100f, 9f);
+        TestGame.SetTotals(100f, 100f, 9f);
         Assert.Equal(ProjectManager.ProjectBuildState.NOT_ENOUGH_RESOURCES, projects.CheckIfProjectCanBeBuild(fountain));
-        SetTotals(10f, 10f, 10f);
+        TestGame.SetTotals(10f, 10f, 10f);
         Assert.Equal(ProjectManager.ProjectBuildState.BUILDABLE, projects.CheckIfProjectCanBeBuild(fountain));
 
         // Stored bought but switched off: still built, not active.
-        StoreProject("fountain", true, false);
+        TestGame.StoreProject("fountain", true, false);
         Assert.True(projects.checkIfprojectIsBought("fountain"));
         Assert.False(projects.CheckIfprojectIsActive("fountain"));
         Assert.Equal(ProjectManager.ProjectBuildState.ALREADY_BUILD, projects.CheckIfProjectCanBeBuild(fountain));
-        SetTotals(0f, 0f, 0f);
+        TestGame.SetTotals(0f, 0f, 0f);
         Assert.Equal(ProjectManager.ProjectBuildState.ALREADY_BUILD, projects.CheckIfProjectCanBeBuild(fountain));
         Assert.Empty(Engine.Exceptions);
     }
@@ -62,9 +50,9 @@ public class RuleTests
     public void BonusesSumOnlyBoughtAndActiveProjects()
     {
         GameHost game = TestGame.Start();
-        StoreProject("workshop", true, true);   // Material 1
-        StoreProject("fountain", true, false);  // Coin 0.5, switched off
-        StoreProject("horse", false, true);     // Stumble 1, never bought
+        TestGame.StoreProject("workshop", true, true);   // Material 1
+        TestGame.StoreProject("fountain", true, false);  // Coin 0.5, switched off
+        TestGame.StoreProject("horse", false, true);     // Stumble 1, never bought
         game.Frame();
 
         // ProjectManager.Start built the bonuses from what was stored before it.
@@ -80,14 +68,14 @@ public class RuleTests
         extra.bonusEffect = ProjectDefinition.BonusEffect.Material;
         extra.bonusEffectIntensity = 0.5f;
         projects.ProjectDefinitionCollection.projectDefinitions.Add(extra);
-        StoreProject("mill", true, true);
-        StoreProject("bridge", true, true);
+        TestGame.StoreProject("mill", true, true);
+        TestGame.StoreProject("bridge", true, true);
         projects.GenerateBonusEffectDictionary();
         Assert.Equal(1.5f, projects.GetEffectBonus(ProjectDefinition.BonusEffect.Material));
         Assert.Equal(0.2f, projects.GetEffectBonus(ProjectDefinition.BonusEffect.Acceleration));
         Assert.Equal(new[] { "workshop", "bridge", "mill" }, projects.GetActiveProjects());
 
-        StoreProject("workshop", true, false);
+        TestGame.StoreProject("workshop", true, false);
         projects.GenerateBonusEffectDictionary();
         Assert.Equal(0.5f, projects.GetEffectBonus(ProjectDefinition.BonusEffect.Material));
         Assert.Equal(new[] { "bridge", "mill" }, projects.GetActiveProjects());
@@ -315,11 +303,11 @@ public class RuleTests
         def.suppliesCost = 10f;
         def.toolsCost = 5f;
         def.decorationsCost = 0f;
-        SetTotals(12f, 4f, 30f);
+        TestGame.SetTotals(12f, 4f, 30f);
         Assert.False(def.IsAvailable);
-        SetTotals(12f, 5f, 3f);
+        TestGame.SetTotals(12f, 5f, 3f);
         Assert.True(def.IsAvailable);
-        StoreProject("shed", true, true);
+        TestGame.StoreProject("shed", true, true);
         Assert.False(def.IsAvailable);
     }
 

@@ -43,6 +43,18 @@ static class TestGame
         Assert.True(game.WaitFor(() => GameManager.Instance.gameState == GameManager.GameState.running, 10f));
     }
 
+    public static void StoreProject(string id, bool bought, bool active)
+    {
+        Preferences.SetProjectState(id, new ProjectPreferenceSerializer(id, bought, active).ToJson());
+    }
+
+    public static void SetTotals(float supplies, float tools, float decorations)
+    {
+        PlayerPrefs.SetFloat(Preferences.resourcesSupplies, supplies);
+        PlayerPrefs.SetFloat(Preferences.resourcesTools, tools);
+        PlayerPrefs.SetFloat(Preferences.resourcesDecorations, decorations);
+    }
+
     public static T Find<T>(string name) where T : Component
     {
         GameObject go = GameObject.Find(name);
