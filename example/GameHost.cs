@@ -70,7 +70,7 @@ public sealed class GameHost
         foreach (IPointerClickHandler handler in handlers)
         {
             if (!(handler is Behaviour b) || b.isActiveAndEnabled)
-                handler.OnPointerClick(new PointerEventData(null) { position = Vector2.zero });
+                handler.OnPointerClick(new PointerEventData(null));
         }
         Frame();
         return handlers.Length > 0;

@@ -11,18 +11,8 @@ namespace DG.Tweening
 
     public enum Ease
     {
-        Unset,
-        Linear,
-        InSine,
-        OutSine,
-        InOutSine,
-        InQuad,
         OutQuad,
-        InOutQuad,
-        InCubic,
         OutCubic,
-        InOutCubic,
-        InBack,
         OutBack,
         OutElastic,
         InBounce,
@@ -262,11 +252,6 @@ namespace DG.Tweening
             t.m_Active = false;
         }
 
-        public static bool IsActive(this Tween t)
-        {
-            return t.m_Active;
-        }
-
         public static CustomYieldInstruction WaitForCompletion(this Tween t)
         {
             return new WaitForTween(t);
@@ -286,16 +271,7 @@ namespace DG.Tweening
         {
             switch (ease)
             {
-                case Ease.Linear: return t;
-                case Ease.InSine: return 1f - Mathf.Cos(t * Mathf.PI / 2f);
-                case Ease.OutSine: return Mathf.Sin(t * Mathf.PI / 2f);
-                case Ease.InOutSine: return -(Mathf.Cos(Mathf.PI * t) - 1f) / 2f;
-                case Ease.InQuad: return t * t;
-                case Ease.InOutQuad: return t < 0.5f ? 2f * t * t : 1f - Mathf.Pow(-2f * t + 2f, 2f) / 2f;
-                case Ease.InCubic: return t * t * t;
                 case Ease.OutCubic: return 1f - Mathf.Pow(1f - t, 3f);
-                case Ease.InOutCubic: return t < 0.5f ? 4f * t * t * t : 1f - Mathf.Pow(-2f * t + 2f, 3f) / 2f;
-                case Ease.InBack: return (overshoot + 1f) * t * t * t - overshoot * t * t;
                 case Ease.OutBack: return 1f + (overshoot + 1f) * Mathf.Pow(t - 1f, 3f) + overshoot * Mathf.Pow(t - 1f, 2f);
                 case Ease.OutElastic:
                     if (t <= 0f || t >= 1f)

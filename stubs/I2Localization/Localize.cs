@@ -14,19 +14,6 @@ namespace I2.Loc
         static string s_SourcePath = Path.Combine(AppContext.BaseDirectory, "I2Languages.csv");
 
         /// <summary>
-        /// The setting naming the term file; by default I2Languages.csv beside the program.
-        /// </summary>
-        public static string SourcePath
-        {
-            get { return s_SourcePath; }
-            set
-            {
-                s_SourcePath = value;
-                s_Terms = null;
-            }
-        }
-
-        /// <summary>
         /// The term's text, or null for an unknown term.
         /// </summary>
         public static string GetTranslation(string Term)

@@ -25,18 +25,11 @@ namespace UnityEngine.EventSystems
 
     public class EventSystem : UIBehaviour { }
 
-    public class BaseEventData
+    public class PointerEventData
     {
-        public BaseEventData(EventSystem eventSystem) { }
-    }
-
-    public class PointerEventData : BaseEventData
-    {
-        public Vector2 position;
         public Vector2 delta;
-        public Vector2 pressPosition;
 
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+        public PointerEventData(EventSystem eventSystem) { }
     }
 
     public abstract class UIBehaviour : MonoBehaviour

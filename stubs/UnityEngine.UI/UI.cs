@@ -8,7 +8,6 @@ namespace UnityEngine.UI
     {
         [SerializeField]
         Color m_Color = Color.white;
-        public bool raycastTarget = true;
 
         public Color color
         {
@@ -43,10 +42,7 @@ namespace UnityEngine.UI
 
     public struct SpriteState
     {
-        public Sprite highlightedSprite;
         public Sprite pressedSprite;
-        public Sprite selectedSprite;
-        public Sprite disabledSprite;
     }
 
     public class Selectable : UIBehaviour
@@ -65,7 +61,6 @@ namespace UnityEngine.UI
         public Image image
         {
             get { return targetGraphic as Image; }
-            set { targetGraphic = value; }
         }
 
         /// <summary>
@@ -82,8 +77,6 @@ namespace UnityEngine.UI
                 {
                     if (!group.interactable)
                         return false;
-                    if (group.ignoreParentGroups)
-                        break;
                 }
             }
             return true;
@@ -111,7 +104,6 @@ namespace UnityEngine.UI
     public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
     {
         public RectTransform content;
-        public RectTransform viewport;
         public bool horizontal = true;
         public bool vertical = true;
         public bool inertia = true;
@@ -124,7 +116,6 @@ namespace UnityEngine.UI
         public Vector2 velocity
         {
             get { return m_Velocity; }
-            set { m_Velocity = value; }
         }
 
         public float horizontalNormalizedPosition
@@ -139,12 +130,6 @@ namespace UnityEngine.UI
             set { m_Normalized.y = Mathf.Clamp01(value); }
         }
 
-        public Vector2 normalizedPosition
-        {
-            get { return m_Normalized; }
-            set { horizontalNormalizedPosition = value.x; verticalNormalizedPosition = value.y; }
-        }
-
         public virtual void OnBeginDrag(PointerEventData eventData)
         {
             m_Dragging = true;
@@ -153,7 +138,7 @@ namespace UnityEngine.UI
 
         public virtual void OnDrag(PointerEventData eventData)
         {
-            RectTransform view = viewport != null ? viewport : (RectTransform)transform;
+            RectTransform view = (RectTransform)transform;
             Vector2 hidden = content != null ? content.rect.size - view.rect.size : Vector2.zero;
             if (horizontal && hidden.x > 0f)
                 horizontalNormalizedPosition -= eventData.delta.x / hidden.x;
@@ -178,10 +163,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class CanvasScaler : UIBehaviour
-    {
-        public Vector2 referenceResolution = new Vector2(800f, 600f);
-    }
+    public class CanvasScaler : UIBehaviour { }
 
     public abstract class LayoutGroup : UIBehaviour { }
 
@@ -192,8 +174,7 @@ namespace UnityEngine.UI
         public enum Constraint
         {
             Flexible = 0,
-            FixedColumnCount = 1,
-            FixedRowCount = 2
+            FixedColumnCount = 1
         }
 
         public Vector2 cellSize = new Vector2(100f, 100f);

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's Animator and ParticleSystem: they keep their state, nothing moves or is drawn.
+// Stand-in for the Unity engine's Animator and ParticleSystem: the Animator keeps its state, nothing moves or is drawn.
 namespace UnityEngine
 {
     public struct AnimatorStateInfo
@@ -15,11 +15,6 @@ namespace UnityEngine
     {
         string m_State = "";
 
-        public void Play(string stateName)
-        {
-            m_State = stateName;
-        }
-
         public void CrossFade(string stateName, float normalizedTransitionDuration)
         {
             m_State = stateName;
@@ -33,21 +28,6 @@ namespace UnityEngine
 
     public sealed class ParticleSystem : Component
     {
-        bool m_Playing;
-
-        public bool isPlaying
-        {
-            get { return m_Playing; }
-        }
-
-        public void Play()
-        {
-            m_Playing = true;
-        }
-
-        public void Stop()
-        {
-            m_Playing = false;
-        }
+        public void Play() { }
     }
 }

@@ -5,14 +5,11 @@ namespace UnityEngine
 {
     public enum RuntimePlatform
     {
-        OSXEditor = 0,
         OSXPlayer = 1,
         WindowsPlayer = 2,
-        WindowsEditor = 7,
         IPhonePlayer = 8,
         Android = 11,
-        LinuxPlayer = 13,
-        LinuxEditor = 16
+        LinuxPlayer = 13
     }
 
     public static class Application
@@ -27,11 +24,6 @@ namespace UnityEngine
         public static bool isEditor
         {
             get { return false; }
-        }
-
-        public static bool isPlaying
-        {
-            get { return true; }
         }
 
         public static bool quitRequested { get; private set; }
@@ -68,16 +60,6 @@ namespace UnityEngine
             Console.Error.WriteLine(message);
         }
 
-        public static void Log(object message, Object context)
-        {
-            Log(message);
-        }
-
-        public static void LogWarning(object message)
-        {
-            Console.Error.WriteLine("Warning: " + message);
-        }
-
         public static void LogError(object message)
         {
             Console.Error.WriteLine("Error: " + message);
@@ -101,10 +83,6 @@ namespace UnityEngine
             switch (layerName)
             {
                 case "Default": return 0;
-                case "TransparentFX": return 1;
-                case "Ignore Raycast": return 2;
-                case "Water": return 4;
-                case "UI": return 5;
                 case "Player": return 8;
                 default: return -1;
             }

@@ -4,7 +4,6 @@ namespace UnityEngine
     public sealed class AudioClip : Object
     {
         public int samples { get; private set; }
-        public int channels { get; private set; }
         public int frequency { get; private set; }
 
         public float length
@@ -14,7 +13,7 @@ namespace UnityEngine
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
-            return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+            return new AudioClip { name = name, samples = lengthSamples, frequency = frequency };
         }
     }
 
@@ -25,7 +24,6 @@ namespace UnityEngine
         public float pitch = 1f;
         public bool mute;
         public bool loop;
-        public bool playOnAwake = true;
 
         bool m_Playing;
         float m_StartedAt;

@@ -15,7 +15,7 @@ namespace UnityEngine
         /// New component instances (field initialisers run), then the serialised fields copied; a reference into
         /// the cloned tree points to its clone. The clone keeps the original's active flag.
         /// </summary>
-        internal static Object Clone(Object original, Transform parent, bool hasPose, Vector3 position, Quaternion rotation)
+        internal static Object Clone(Object original, bool hasPose, Vector3 position, Quaternion rotation)
         {
             if (original is ScriptableObject so)
             {
@@ -32,13 +32,8 @@ namespace UnityEngine
                 CopyFields(comp, map[comp], map, 0);
 
             root.name = source.name + "(Clone)";
-            if (parent != null)
-                root.transform.SetParent(parent, false);
-            else
-            {
-                root.transform.localPosition = source.transform.position;
-                root.transform.localRotation = source.transform.rotation;
-            }
+            root.transform.localPosition = source.transform.position;
+            root.transform.localRotation = source.transform.rotation;
             if (hasPose)
             {
                 root.transform.position = position;

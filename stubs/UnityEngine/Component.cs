@@ -18,12 +18,6 @@ namespace UnityEngine
             get { return m_GameObject.transform; }
         }
 
-        public string tag
-        {
-            get { return m_GameObject.tag; }
-            set { m_GameObject.tag = value; }
-        }
-
         public override string name
         {
             get { return m_GameObject != null ? m_GameObject.name : base.name; }
@@ -37,13 +31,10 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
         public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(); }
-        public bool CompareTag(string tag) { return m_GameObject.CompareTag(tag); }
     }
 
     public class Behaviour : Component
@@ -83,22 +74,7 @@ namespace UnityEngine
 
         public void StopCoroutine(Coroutine routine)
         {
-            Engine.StopCoroutine(this, routine, null);
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            Engine.StopCoroutine(this, null, routine);
-        }
-
-        public void StopAllCoroutines()
-        {
-            Engine.StopAllCoroutines(this);
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
+            Engine.StopCoroutine(this, routine);
         }
     }
 

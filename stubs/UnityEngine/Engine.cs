@@ -29,7 +29,7 @@ namespace UnityEngine
         static readonly List<KeyValuePair<Object, float>> s_DestroyQueue = new List<KeyValuePair<Object, float>>();
         static readonly Dictionary<Type, Messages> s_Messages = new Dictionary<Type, Messages>();
         static readonly Dictionary<string, Action> s_Builders = new Dictionary<string, Action>();
-        static readonly List<KeyValuePair<string, LoadSceneMode>> s_PendingLoads = new List<KeyValuePair<string, LoadSceneMode>>();
+        static readonly List<string> s_PendingLoads = new List<string>();
         static readonly List<SceneRecord> s_Scenes = new List<SceneRecord> { null };
         static readonly List<Exception> s_Exceptions = new List<Exception>();
 
@@ -468,11 +468,11 @@ namespace UnityEngine
             return c;
         }
 
-        internal static void StopCoroutine(MonoBehaviour owner, Coroutine routine, IEnumerator enumerator)
+        internal static void StopCoroutine(MonoBehaviour owner, Coroutine routine)
         {
             foreach (Coroutine c in s_Coroutines)
             {
-                if (c.m_Owner == owner && (c == routine || (enumerator != null && c.m_Root == enumerator)))
+                if (c.m_Owner == owner && c == routine)
                     c.m_Done = true;
             }
         }
@@ -574,11 +574,6 @@ namespace UnityEngine
             return handle > 0 && handle < s_Scenes.Count ? s_Scenes[handle].name : null;
         }
 
-        internal static bool SceneLoaded(int handle)
-        {
-            return handle > 0 && handle < s_Scenes.Count && s_Scenes[handle].loaded;
-        }
-
         internal static List<Scene> LoadedScenes()
         {
             List<Scene> list = new List<Scene>();
@@ -590,14 +585,9 @@ namespace UnityEngine
             return list;
         }
 
-        internal static Scene ActiveScene
+        internal static void RequestLoad(string name)
         {
-            get { return s_ActiveScene; }
-        }
-
-        internal static void RequestLoad(string name, LoadSceneMode mode)
-        {
-            s_PendingLoads.Add(new KeyValuePair<string, LoadSceneMode>(name, mode));
+            s_PendingLoads.Add(name);
         }
 
         /// <summary>
@@ -605,25 +595,17 @@ namespace UnityEngine
         /// </summary>
         static void ProcessPendingLoads()
         {
-            var loads = s_PendingLoads.ToArray();
+            string[] loads = s_PendingLoads.ToArray();
             s_PendingLoads.Clear();
-            foreach (var load in loads)
+            foreach (string name in loads)
             {
                 Action build;
-                if (!s_Builders.TryGetValue(load.Key, out build))
+                if (!s_Builders.TryGetValue(name, out build))
                 {
-                    Debug.LogError("Scene '" + load.Key + "' couldn't be loaded because it has not been added to the build settings");
+                    Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings");
                     continue;
                 }
-                if (load.Value == LoadSceneMode.Single)
-                {
-                    foreach (Scene s in LoadedScenes())
-                        Unload(s);
-                }
-                Scene scene = NewScene(load.Key);
-                if (load.Value == LoadSceneMode.Single)
-                    s_ActiveScene = scene;
-                BuildScene(scene, build);
+                BuildScene(NewScene(name), build);
             }
         }
 

@@ -16,8 +16,6 @@ namespace UnityEngine
         public int layer;
         public string tag = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name) : this(name, new Type[0]) { }
 
         /// <summary>
@@ -31,11 +29,6 @@ namespace UnityEngine
             m_Transform.m_GameObject = this;
             m_Components.Add(m_Transform);
             Engine.RegisterGameObject(this);
-            foreach (Type t in components)
-            {
-                if (t != typeof(RectTransform) && t != typeof(Transform))
-                    AddComponent(t);
-            }
         }
 
         public Transform transform
@@ -66,7 +59,6 @@ namespace UnityEngine
         public bool active
         {
             get { return activeInHierarchy; }
-            set { SetActive(value); }
         }
 
         public void SetActive(bool value)
@@ -88,12 +80,10 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Adds the components that [RequireComponent] asks for first; a RectTransform replaces the Transform.
+        /// Adds the components that [RequireComponent] asks for first.
         /// </summary>
         public Component AddComponent(Type type)
         {
-            if (type == typeof(RectTransform))
-                return m_Transform as RectTransform ?? ReplaceTransform();
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
                 if (GetComponent(req.m_Type0) == null)
@@ -109,25 +99,6 @@ namespace UnityEngine
         {
             c.m_GameObject = this;
             m_Components.Add(c);
-        }
-
-        RectTransform ReplaceTransform()
-        {
-            Transform old = m_Transform;
-            RectTransform rect = new RectTransform();
-            rect.m_GameObject = this;
-            rect.CopyPoseFrom(old);
-            rect.m_Parent = old.m_Parent;
-            if (old.m_Parent != null)
-                old.m_Parent.m_Children[old.m_Parent.m_Children.IndexOf(old)] = rect;
-            foreach (Transform child in old.m_Children)
-            {
-                child.m_Parent = rect;
-                rect.m_Children.Add(child);
-            }
-            m_Components[m_Components.IndexOf(old)] = rect;
-            m_Transform = rect;
-            return rect;
         }
 
         public T GetComponent<T>()

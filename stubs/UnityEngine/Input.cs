@@ -7,25 +7,18 @@ namespace UnityEngine
     {
         Began = 0,
         Moved = 1,
-        Stationary = 2,
-        Ended = 3,
-        Canceled = 4
+        Ended = 3
     }
 
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position;
         public Vector2 deltaPosition;
         public TouchPhase phase;
-        public int tapCount;
     }
 
     public enum KeyCode
     {
-        None = 0,
-        Backspace = 8,
-        Tab = 9,
         Return = 13,
         Escape = 27,
         Space = 32,
@@ -50,11 +43,6 @@ namespace UnityEngine
         public static Touch[] touches
         {
             get { return s_Touches.ToArray(); }
-        }
-
-        public static Touch GetTouch(int index)
-        {
-            return s_Touches[index];
         }
 
         /// <summary>

@@ -15,15 +15,10 @@ namespace UnityEngine
     {
         public static string ToJson(object obj)
         {
-            return ToJson(obj, false);
-        }
-
-        public static string ToJson(object obj, bool prettyPrint)
-        {
             if (obj == null)
                 return "";
             MemoryStream stream = new MemoryStream();
-            using (Utf8JsonWriter writer = new Utf8JsonWriter(stream, new JsonWriterOptions { Indented = prettyPrint }))
+            using (Utf8JsonWriter writer = new Utf8JsonWriter(stream))
                 WriteObject(writer, obj);
             return Encoding.UTF8.GetString(stream.ToArray());
         }

@@ -27,8 +27,6 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public bool enabled = true;
-
         /// <summary>
         /// A unit box around the object, scaled with it.
         /// </summary>
@@ -61,13 +59,9 @@ namespace UnityEngine
 
     public sealed class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
-
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect, pivot = pivot };
+            return new Sprite();
         }
     }
 
@@ -78,7 +72,6 @@ namespace UnityEngine
         public float alpha = 1f;
         public bool interactable = true;
         public bool blocksRaycasts = true;
-        public bool ignoreParentGroups;
     }
 
     /// <summary>

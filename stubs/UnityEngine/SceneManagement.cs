@@ -3,7 +3,6 @@ namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode
     {
-        Single = 0,
         Additive = 1
     }
 
@@ -26,16 +25,6 @@ namespace UnityEngine.SceneManagement
             get { return Engine.SceneName(m_Handle); }
         }
 
-        public bool isLoaded
-        {
-            get { return Engine.SceneLoaded(m_Handle); }
-        }
-
-        public bool IsValid()
-        {
-            return m_Handle > 0;
-        }
-
         public static bool operator ==(Scene a, Scene b) { return a.m_Handle == b.m_Handle; }
         public static bool operator !=(Scene a, Scene b) { return a.m_Handle != b.m_Handle; }
         public override bool Equals(object other) { return other is Scene s && s.m_Handle == m_Handle; }
@@ -54,19 +43,9 @@ namespace UnityEngine.SceneManagement
             return Engine.LoadedScenes()[index];
         }
 
-        public static Scene GetActiveScene()
-        {
-            return Engine.ActiveScene;
-        }
-
-        public static void LoadScene(string sceneName)
-        {
-            LoadScene(sceneName, LoadSceneMode.Single);
-        }
-
         public static void LoadScene(string sceneName, LoadSceneMode mode)
         {
-            Engine.RequestLoad(sceneName, mode);
+            Engine.RequestLoad(sceneName);
         }
 
         /// <summary>

@@ -2,7 +2,6 @@
 // signs in, reported scores are kept per leaderboard in memory and answered ranked.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using UnityEngine.SocialPlatforms;
 
 namespace UnityEngine.SocialPlatforms
@@ -17,16 +16,12 @@ namespace UnityEngine.SocialPlatforms
     public interface ILocalUser : IUserProfile
     {
         void Authenticate(Action<bool> callback);
-        bool authenticated { get; }
     }
 
     public interface IScore
     {
-        string leaderboardID { get; }
         long value { get; }
-        string formattedValue { get; }
         string userID { get; }
-        DateTime date { get; }
         int rank { get; }
     }
 }
@@ -53,11 +48,8 @@ namespace UnityEngine
 
         sealed class Score : IScore
         {
-            public string leaderboardID { get; set; }
             public long value { get; set; }
-            public string formattedValue { get { return value.ToString(CultureInfo.InvariantCulture); } }
             public string userID { get; set; }
-            public DateTime date { get; set; }
             public int rank { get; set; }
         }
 
@@ -82,7 +74,7 @@ namespace UnityEngine
                     s_Boards[board] = scores = new Dictionary<string, Score>();
                 Score best;
                 if (!scores.TryGetValue(s_LocalUser.id, out best) || best.value < score)
-                    scores[s_LocalUser.id] = new Score { leaderboardID = board, value = score, userID = s_LocalUser.id, date = DateTime.Now };
+                    scores[s_LocalUser.id] = new Score { value = score, userID = s_LocalUser.id };
             }
             if (callback != null)
                 callback(ok);

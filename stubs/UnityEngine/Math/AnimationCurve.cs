@@ -17,61 +17,9 @@ namespace UnityEngine
             m_Keys = SortedCopy(keys);
         }
 
-        // Returns a copy; setting stores a sorted copy.
-        public Keyframe[] keys
-        {
-            get { return m_Keys == null ? new Keyframe[0] : (Keyframe[])m_Keys.Clone(); }
-            set { m_Keys = SortedCopy(value); }
-        }
-
         public int length
         {
             get { return m_Keys == null ? 0 : m_Keys.Length; }
-        }
-
-        public Keyframe this[int index]
-        {
-            get { return m_Keys[index]; }
-        }
-
-        // Like Unity, the new key gets smooth tangents computed from its neighbours.
-        public int AddKey(float time, float value)
-        {
-            int index = AddKey(new Keyframe(time, value));
-            if (index < 0 || m_Keys.Length < 2) return index;
-
-            float slope;
-            if (index == 0)
-            {
-                slope = Slope(m_Keys[0], m_Keys[1]);
-            }
-            else if (index == m_Keys.Length - 1)
-            {
-                slope = Slope(m_Keys[index - 1], m_Keys[index]);
-            }
-            else
-            {
-                slope = 0.5f * (Slope(m_Keys[index - 1], m_Keys[index]) + Slope(m_Keys[index], m_Keys[index + 1]));
-            }
-            m_Keys[index].inTangent = slope;
-            m_Keys[index].outTangent = slope;
-            return index;
-        }
-
-        // Returns the index of the new key, or -1 when a key already exists at that time.
-        public int AddKey(Keyframe key)
-        {
-            Keyframe[] old = m_Keys ?? new Keyframe[0];
-            int index = 0;
-            while (index < old.Length && old[index].time < key.time) index++;
-            if (index < old.Length && old[index].time == key.time) return -1;
-
-            Keyframe[] result = new Keyframe[old.Length + 1];
-            System.Array.Copy(old, 0, result, 0, index);
-            result[index] = key;
-            System.Array.Copy(old, index, result, index + 1, old.Length - index);
-            m_Keys = result;
-            return index;
         }
 
         // Clamped before the first and after the last key; cubic Hermite in between.
@@ -109,28 +57,6 @@ namespace UnityEngine
             return new AnimationCurve(
                 new Keyframe(timeStart, valueStart, 0f, slope),
                 new Keyframe(timeEnd, valueEnd, slope, 0f));
-        }
-
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
-            return new AnimationCurve(
-                new Keyframe(timeStart, valueStart, 0f, 0f),
-                new Keyframe(timeEnd, valueEnd, 0f, 0f));
-        }
-
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value)
-        {
-            if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, value));
-            return new AnimationCurve(
-                new Keyframe(timeStart, value, 0f, 0f),
-                new Keyframe(timeEnd, value, 0f, 0f));
-        }
-
-        private static float Slope(Keyframe a, Keyframe b)
-        {
-            float dt = b.time - a.time;
-            return dt == 0f ? 0f : (b.value - a.value) / dt;
         }
 
         // Stable insertion sort by time.

@@ -14,22 +14,14 @@ namespace UnityEngine
             extents = size * 0.5f;
         }
 
-        public Vector3 size
-        {
-            get { return extents * 2f; }
-            set { extents = value * 0.5f; }
-        }
-
         public Vector3 min
         {
             get { return center - extents; }
-            set { SetMinMax(value, max); }
         }
 
         public Vector3 max
         {
             get { return center + extents; }
-            set { SetMinMax(min, value); }
         }
 
         public void SetMinMax(Vector3 min, Vector3 max)
@@ -65,16 +57,6 @@ namespace UnityEngine
             return lo.x <= otherHi.x && hi.x >= otherLo.x
                 && lo.y <= otherHi.y && hi.y >= otherLo.y
                 && lo.z <= otherHi.z && hi.z >= otherLo.z;
-        }
-
-        public static bool operator ==(Bounds lhs, Bounds rhs)
-        {
-            return lhs.center == rhs.center && lhs.extents == rhs.extents;
-        }
-
-        public static bool operator !=(Bounds lhs, Bounds rhs)
-        {
-            return !(lhs == rhs);
         }
 
         public bool Equals(Bounds other)

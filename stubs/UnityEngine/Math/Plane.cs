@@ -14,20 +14,9 @@ namespace UnityEngine
             distance = -Vector3.Dot(normal, inPoint);
         }
 
-        public Plane(Vector3 inNormal, float d)
-        {
-            normal = inNormal.normalized;
-            distance = d;
-        }
-
         public float GetDistanceToPoint(Vector3 point)
         {
             return Vector3.Dot(normal, point) + distance;
-        }
-
-        public bool GetSide(Vector3 point)
-        {
-            return GetDistanceToPoint(point) > 0f;
         }
 
         public bool SameSide(Vector3 inPt0, Vector3 inPt1)

@@ -33,7 +33,6 @@ namespace UnityEngine
         public Vector3 eulerAngles
         {
             get { return ToEulerAngles(this); }
-            set { this = Euler(value); }
         }
 
         // Degrees; the rotation applies z first, then x, then y (q = qY * qX * qZ).
@@ -55,15 +54,6 @@ namespace UnityEngine
         public static Quaternion Euler(Vector3 euler)
         {
             return Euler(euler.x, euler.y, euler.z);
-        }
-
-        public static Quaternion AngleAxis(float angle, Vector3 axis)
-        {
-            double length = System.Math.Sqrt((double)axis.x * axis.x + (double)axis.y * axis.y + (double)axis.z * axis.z);
-            if (length < 1E-10) return identity;
-            double half = angle * (System.Math.PI / 360.0);
-            double s = System.Math.Sin(half) / length;
-            return new Quaternion((float)(axis.x * s), (float)(axis.y * s), (float)(axis.z * s), (float)System.Math.Cos(half));
         }
 
         public static Quaternion LookRotation(Vector3 forward)
@@ -103,23 +93,6 @@ namespace UnityEngine
             return SlerpUnclamped(from, to, System.Math.Min(1f, maxDegreesDelta / angle));
         }
 
-        public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
-        {
-            return SlerpUnclamped(a, b, Mathf.Clamp01(t));
-        }
-
-        public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            if (Dot(a, b) < 0f) b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
-            Quaternion q = new Quaternion(
-                a.x + (b.x - a.x) * t,
-                a.y + (b.y - a.y) * t,
-                a.z + (b.z - a.z) * t,
-                a.w + (b.w - a.w) * t);
-            return q.normalized;
-        }
-
         public static Quaternion Inverse(Quaternion rotation)
         {
             float sqr = Dot(rotation, rotation);
@@ -147,16 +120,6 @@ namespace UnityEngine
             Vector3 q = new Vector3(rotation.x, rotation.y, rotation.z);
             Vector3 t = Vector3.Cross(q, point) * 2f;
             return point + t * rotation.w + Vector3.Cross(q, t);
-        }
-
-        public static bool operator ==(Quaternion lhs, Quaternion rhs)
-        {
-            return Dot(lhs, rhs) > 0.999999f;
-        }
-
-        public static bool operator !=(Quaternion lhs, Quaternion rhs)
-        {
-            return !(lhs == rhs);
         }
 
         public bool Equals(Quaternion other)
@@ -313,18 +276,6 @@ namespace UnityEngine
             // Also turns -0 into +0.
             if (result >= 360f || result == 0f) result = 0f;
             return result;
-        }
-
-        // Rotation matrix rows (used by Matrix4x4.TRS).
-        internal void ToMatrix(out Vector3 row0, out Vector3 row1, out Vector3 row2)
-        {
-            Quaternion q = normalized;
-            float xx = q.x * q.x, yy = q.y * q.y, zz = q.z * q.z;
-            float xy = q.x * q.y, xz = q.x * q.z, yz = q.y * q.z;
-            float wx = q.w * q.x, wy = q.w * q.y, wz = q.w * q.z;
-            row0 = new Vector3(1f - 2f * (yy + zz), 2f * (xy - wz), 2f * (xz + wy));
-            row1 = new Vector3(2f * (xy + wz), 1f - 2f * (xx + zz), 2f * (yz - wx));
-            row2 = new Vector3(2f * (xz - wy), 2f * (yz + wx), 1f - 2f * (xx + yy));
         }
     }
 }

@@ -11,12 +11,6 @@ namespace UnityEngine
             s_Generator = new System.Random(seed);
         }
 
-        // A float in [0, 1], both ends included.
-        public static float value
-        {
-            get { return (float)NextInclusive(); }
-        }
-
         // A float in [min, max], both ends included.
         public static float Range(float minInclusive, float maxInclusive)
         {

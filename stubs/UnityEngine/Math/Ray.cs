@@ -14,11 +14,6 @@ namespace UnityEngine
             this.direction = direction.normalized;
         }
 
-        public Vector3 GetPoint(float distance)
-        {
-            return origin + direction * distance;
-        }
-
         public override string ToString()
         {
             return "Origin: " + origin.ToString() + ", Dir: " + direction.ToString();
