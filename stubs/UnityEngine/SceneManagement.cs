@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's UnityEngine.SceneManagement: additive loads run the builder the host registered at the end of the frame.
+// Stand-in for the Unity engine's UnityEngine.SceneManagement: an additive load runs the builder the host registered, at the start of the next frame; an unload destroys the scene's objects at once.
 namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode
