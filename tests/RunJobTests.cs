@@ -143,14 +143,22 @@ public class RunJobTests
             Assert.DoesNotContain(tutorial, SceneManager.Instance.sceneElements);
             Assert.All(SceneManager.Instance.sceneElements, e => Assert.True(e.ElementEnd.z > z - 60f));
             Assert.True(SceneManager.Instance.sceneElements.Last().ElementEnd.z > z + 50f);
+            AnimationCurve speed = SceneManager.Instance.Balancing.speedCurve;
+            Assert.InRange(SceneManager.Instance.RunSpeed, speed.Evaluate(GameManager.Instance.LevelTime) - 0.3f, speed.Evaluate(GameManager.Instance.LevelTime) + 0.3f);
             Assert.Equal(GameManager.GameState.running, GameManager.Instance.gameState);
             Assert.Empty(Engine.Exceptions);
 
-            // The next start shows Projects and its run skips the tutorial.
+            // The next start shows Projects and its run skips the tutorial; the bridge's acceleration bonus runs
+            // the speed curve ahead of the level time.
             game = TestGame.Start(prefs: prefs);
             Assert.True(game.WaitFor(() => game.Screen().Contains("buttons: Play, Projects, Credits"), 5f));
+            ActivateProjects("bridge");
             game.StartRun();
             Assert.DoesNotContain(SceneManager.Instance.sceneElements, e => e.name.StartsWith("TutorialSegment"));
+            SceneManager.Instance.Balancing.enableCollisions = false;
+            Build.Set(GameManager.Instance, "_levelTime", 100f);
+            game.Wait(4f);
+            Assert.True(SceneManager.Instance.RunSpeed > SceneManager.Instance.Balancing.speedCurve.Evaluate(GameManager.Instance.LevelTime) + 0.5f);
             Assert.Empty(Engine.Exceptions);
         }
         finally
