@@ -60,12 +60,10 @@ namespace UnityEngine
         /// <summary>
         /// Builds the first scene; it stays loaded and holds objects made at runtime without a parent.
         /// </summary>
-        public static Scene Boot(string name, Action build)
+        public static void Boot(string name, Action build)
         {
-            Scene scene = NewScene(name);
-            s_ActiveScene = scene;
-            BuildScene(scene, build);
-            return scene;
+            s_ActiveScene = NewScene(name);
+            BuildScene(s_ActiveScene, build);
         }
 
         /// <summary>
