@@ -17,14 +17,7 @@ namespace UnityEngine
         /// </summary>
         internal static Object Clone(Object original, bool hasPose, Vector3 position, Quaternion rotation)
         {
-            if (original is ScriptableObject so)
-            {
-                ScriptableObject copy = (ScriptableObject)Activator.CreateInstance(so.GetType(), true);
-                CopyFields(so, copy, new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance), 0);
-                copy.name = so.name + "(Clone)";
-                return copy;
-            }
-            GameObject source = original is Component c ? c.gameObject : (GameObject)original;
+            GameObject source = (GameObject)original;
             Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             List<Component> created = new List<Component>();
             GameObject root = CloneTree(source, map, created);
@@ -55,7 +48,7 @@ namespace UnityEngine
                 }
                 Engine.RefreshHierarchy(root);
             }
-            return map[original];
+            return root;
         }
 
         static GameObject CloneTree(GameObject source, Dictionary<Object, Object> map, List<Component> created)
