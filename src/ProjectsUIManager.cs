@@ -250,7 +250,7 @@ public class ProjectsUIManager : SceneManagerBase {
 
                 var overviewLayout = projectsDetailPanel.GetChild(i).GetComponent<UIProjectDetail>();
 
-                overviewLayout.ProjectNameText.text = def.projectNameLocaKey;
+                overviewLayout.ProjectNameText.text = Loca.GetLocalizedString(def.projectNameLocaKey);
                 overviewLayout.BuildButton.interactable = i == 0 ? true : false;
                 overviewLayout.BonusButtonStateHandler.SetButtonSprites(def.bonusIconEnabled, def.bonusIconEnabled, def.bonusIconDisabled, def.bonusIconDisabled);
                 overviewLayout.BonusButton.interactable = false;

@@ -131,6 +131,7 @@ public class MenuJobTests
         Assert.Equal(0, pages.ActiveHorizontalIndex);
         Assert.False(game.Click("LeftArrow"));
         Assert.Contains("ToolsProgress[bar], ToolsCost[cost_ok]", game.Screen());
+        Assert.Equal("Horse", TextOf("Name_horse"));
 
         Assert.True(game.Click("RightArrow"));
         Assert.Equal(1, pages.ActiveHorizontalIndex);
