@@ -24,7 +24,7 @@ static partial class Scenes
         int count = s_Projects.Count;
         ScrollRect tilesView = Build.Ui("ProjectTilesView", panel, 1000f, 200f, 0f, -450f).gameObject.AddComponent<ScrollRect>();
         tilesView.vertical = false;
-        RectTransform tiles = Build.Ui("ProjectTiles", tilesView.transform, 250f * count, 200f);
+        RectTransform tiles = Build.Ui("ProjectTiles", tilesView.transform, 300f * count, 200f);
         tilesView.content = tiles;
 
         GameObject mainView = Build.Ui("ProjectsScrollView", panel, 1080f, 800f, 0f, 100f).gameObject;
@@ -34,6 +34,7 @@ static partial class Scenes
         main.content = details;
         mainView.AddComponent<ScrollRectSnap>().screensHorizontally = count;
         mainView.AddComponent<ScrollViewTwinController>().twinScrollRect = tilesView;
+        tilesView.gameObject.AddComponent<ScrollViewTwinController>().twinScrollRect = main;
 
         ProjectsUIManager projects = null;
         foreach (ProjectDefinition def in s_Projects)

@@ -107,11 +107,13 @@ public class AudioPool : MonoBehaviour
             if (_source.clip.name.Equals(clipName))
             {
                 _source.Stop();
-                // Starts the idle clock for expiry. A source already on the dispose list can be
-                // added twice.
+                // Starts the idle clock for expiry, and moves the source from the running list to
+                // the dispose list, once.
                 _poolObject.lastUsedTime = Time.time;
 
-                m_poolObjectsToDispose.Add(_poolObject);
+                m_runningPoolObjects.Remove(_poolObject);
+                if (!m_poolObjectsToDispose.Contains(_poolObject))
+                    m_poolObjectsToDispose.Add(_poolObject);
                 break;
             }
         }
@@ -133,6 +135,8 @@ public class AudioPool : MonoBehaviour
                 _poolObject.lastUsedTime = -1f;
 
                 m_poolObjectsToDispose.Remove(_poolObject);
+                if (!m_runningPoolObjects.Contains(_poolObject))
+                    m_runningPoolObjects.Add(_poolObject);
                 break;
             }
         }

@@ -22,7 +22,7 @@ public class AutoMoveToPosition : MonoBehaviour
 
     private void Start()
     {
-        m_Rigidbody = GetComponent<Rigidbody>();
+        m_Rigidbody = (m_Target != null ? m_Target : transform).GetComponent<Rigidbody>();
         m_LastRealTime = Time.realtimeSinceStartup;
     }
 
@@ -82,15 +82,20 @@ public class AutoMoveToPosition : MonoBehaviour
             }
         }
 
+        // The step is in the parent's space, like the distances measured on the moved transform;
+        // a Rigidbody moves in world space, so its goal goes through the parent.
+        Vector3 goal = thisTransform.localPosition + distance;
+        // A step that reaches the target lands exactly on it, so float rounding leaves no residue.
+        if (m_TranslateX && Mathf.Abs(thisTransform.localPosition.x - m_TranslateTarget.x) <= Mathf.Abs(distance.x)) goal.x = m_TranslateTarget.x;
+        if (m_TranslateY && Mathf.Abs(thisTransform.localPosition.y - m_TranslateTarget.y) <= Mathf.Abs(distance.y)) goal.y = m_TranslateTarget.y;
+        if (m_TranslateZ && Mathf.Abs(thisTransform.localPosition.z - m_TranslateTarget.z) <= Mathf.Abs(distance.z)) goal.z = m_TranslateTarget.z;
         if (m_Rigidbody != null)
         {
-            // The move goes to this object's Rigidbody or transform even when m_Target is set,
-            // while the distances are measured on m_Target.
-            m_Rigidbody.MovePosition(m_Rigidbody.position + distance);
+            m_Rigidbody.MovePosition(thisTransform.parent != null ? thisTransform.parent.TransformPoint(goal) : goal);
         }
         else
         {
-            transform.Translate(distance);
+            thisTransform.localPosition = goal;
         }
 
         if (!m_TranslateX || (m_TranslateX && Mathf.Abs(m_TranslateTarget.x - thisTransform.localPosition.x) < Mathf.Epsilon))

@@ -308,14 +308,14 @@ public class CoinVolume : MonoBehaviour
                         if (spawnSpecial && Mathf.Abs(coinPositionZ) < coinStepSize)
                             continue;
 
-                        collectableData.Add(new CollectableData(translation + points[i] + startPosition, ECollectableType.COIN));
+                        collectableData.Add(new CollectableData(translation + this.transform.rotation * points[i] + startPosition, ECollectableType.COIN));
                     }
                 }
 
                 // Spawn specials
                 if (spawnSpecial)
                 {
-                    collectableData.Add(new CollectableData(translation + points[points.Length / 2] + startPosition, ECollectableType.SPECIAL));
+                    collectableData.Add(new CollectableData(translation + this.transform.rotation * points[points.Length / 2] + startPosition, ECollectableType.SPECIAL));
                 }
             }
             else
@@ -343,7 +343,7 @@ public class CoinVolume : MonoBehaviour
                         if (spawnSpecial && Mathf.Abs(coinPositionZ) < coinStepSize)
                             continue;
 
-                        collectableData.Add(new CollectableData(translation + points[i], ECollectableType.COIN));
+                        collectableData.Add(new CollectableData(translation + this.transform.rotation * points[i], ECollectableType.COIN));
                     }
                 }
 
@@ -352,7 +352,7 @@ public class CoinVolume : MonoBehaviour
                 {
                     // points.Length / 2 picks the middle arc point; an empty points array would
                     // fail here.
-                    collectableData.Add(new CollectableData(translation + points[points.Length / 2], ECollectableType.SPECIAL));
+                    collectableData.Add(new CollectableData(translation + this.transform.rotation * points[points.Length / 2], ECollectableType.SPECIAL));
                 }
             }
         }

@@ -65,6 +65,8 @@ public class Collectable : SceneObject {
         isCollecting = false;
         if(m_HighlightTransform != null)
             m_HighlightTransform.gameObject.SetActive(true);
+        if (m_collectEffectTransform != null)
+            m_collectEffectTransform.gameObject.SetActive(true);
     }
 
     void Update()

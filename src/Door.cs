@@ -28,6 +28,7 @@ public class Door : MonoBehaviour {
     private EDoorState m_DoorState;
     private Vector3 initialPosition;
     private bool doorIsMoving;
+    private bool m_WantOpen;
     private float doorChangeStarted;
 	// Use this for initialization
 	void Start () {
@@ -55,6 +56,11 @@ public class Door : MonoBehaviour {
                 // distance from where opening finished.
                 initialPosition = this.transform.position;
                 m_DoorState = m_DoorState == EDoorState.OPENING ? EDoorState.OPENED : EDoorState.CLOSED;
+                // A request made while the door was moving the other way is carried out now.
+                if (m_DoorState == EDoorState.OPENED && !m_WantOpen)
+                    Close();
+                else if (m_DoorState == EDoorState.CLOSED && m_WantOpen)
+                    Open();
             }
         }
 
@@ -63,6 +69,7 @@ public class Door : MonoBehaviour {
 
     public void Open()
     {
+        m_WantOpen = true;
         if (m_DoorState == EDoorState.CLOSED)
         {
             if (m_DoorSoundOpen != null)
@@ -75,6 +82,7 @@ public class Door : MonoBehaviour {
 
     public void Close()
     {
+        m_WantOpen = false;
         if (m_DoorState == EDoorState.OPENED)
         {
             if (m_DoorSoundClose != null)

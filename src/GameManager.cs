@@ -73,8 +73,8 @@ public class GameManager : SceneManagerBase
     void OnEnable()
     {
         AppStateManager.onAppStateChangeEvent += AppStateChanged;
-        // SwipeInput is subscribed here and again in StartTutorialSequence, so during the tutorial
-        // it can be subscribed twice until TutorialSequenceFinished removes one.
+        // StartTutorialSequence subscribes SwipeInput again only after taking this one off, so it
+        // is held once and OnDisable releases it.
         InputController.onSwipeEvent += SwipeInput;
         AppStateManager.onSceneDestroyEvent += DestroyScene;
     }
@@ -261,6 +261,7 @@ public class GameManager : SceneManagerBase
     private void StartTutorialSequence()
     {
         gameState = GameState.tutorial;
+        InputController.onSwipeEvent -= SwipeInput;
         InputController.onSwipeEvent += SwipeInput;
     }
 

@@ -65,8 +65,8 @@ public class GameOverManager : SceneManagerBase
         m_oldHighScore = Preferences.GetLocalHighScore();
 
         StartCoroutine(CountUp(scoreText, lastRunStats.PointsBase, lastRunStats.Points, true));
-        // Coins count down from the earned amount to 0, with no sound or particles.
-        StartCoroutine(CountUp(coinText, (int)lastRunStats.coins, 0, false));
+        // Coins count up from 0 to the earned amount, with no sound or particles.
+        StartCoroutine(CountUp(coinText, 0, (int)lastRunStats.coins, false));
 
         HighscoreManager.Instance.SetNewHighScore(lastRunStats.Points);
 

@@ -41,7 +41,7 @@ public class InputController : MonoBehaviour {
 					if (distX > minSwipeDistX) 
 					{
 						var swipeValueX = Mathf.Sign(touch.position.x - startPos.x);
-						// isTouch allows one move per touch until TouchPhase.Ended clears it.
+						// isTouch allows one move per touch until the touch ends or is cancelled.
 						if (swipeValueX > 0 && !isTouch) {
 							isTouch = true;
 							Right();
@@ -69,6 +69,7 @@ public class InputController : MonoBehaviour {
 					}
 					break;
 				case TouchPhase.Ended:
+				case TouchPhase.Canceled:
 					isSwipe 	= false;
 					isTouch  	= false;
 					break;

@@ -138,8 +138,7 @@ public class MainMenuManager : SceneManagerBase
                 // -40, width 200 gives a start x of 240.
                 xAnimationTransforms[i].anchoredPosition = new Vector2(xAnimationTransforms[i].anchoredPosition.x * -1 + xAnimationTransforms[i].rect.width, xAnimationTransforms[i].anchoredPosition.y);
             }
-            else
-                break;
+            // Centred items start where they are.
             xAnimationTransforms[i].gameObject.SetActive(true);
             // Only the last item's tween calls IntroAnimationFinished, so the canvas becomes
             // interactable only when every slide has run.

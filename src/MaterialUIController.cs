@@ -46,7 +46,7 @@ public class MaterialUIController : MonoBehaviour
 
     public void Fill(ResourcesVO _rVO)
     {
-        // The bars are filled from the resources read in Start.
+        m_playerResources = _rVO;
         m_resourceControllerTools.setData(m_playerResources.tools, ResourceUIController.TweenType.FromCurrent);
         m_resourceControllerSupply.setData(m_playerResources.supplies, ResourceUIController.TweenType.FromCurrent);
         m_resourceControllerDecoration.setData(m_playerResources.decorations, ResourceUIController.TweenType.FromCurrent);
@@ -55,6 +55,7 @@ public class MaterialUIController : MonoBehaviour
     public void Fill(ResourcesVO _rVO, ProjectDefinition project)
     {
         // Each bar gets the matching cost marker for the given project.
+        m_playerResources = _rVO;
         m_resourceControllerTools.setData(m_playerResources.tools, project, ResourceUIController.MaterialType.TOOLS);
         m_resourceControllerSupply.setData(m_playerResources.supplies, project, ResourceUIController.MaterialType.SUPPLIES);
         m_resourceControllerDecoration.setData(m_playerResources.decorations, project, ResourceUIController.MaterialType.DECORATIONS);

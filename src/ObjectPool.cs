@@ -192,7 +192,7 @@ public sealed class ObjectPool : MonoBehaviour
 
     /// <summary>
     /// First free, unreleased instance by prefab name; otherwise a new one, but with dynamicPool
-    /// off only for prefabs listed in poolObjects.
+    /// off only for prefabs listed in poolObjects, and not past a listed prefab's instance limit.
     /// </summary>
     private PoolInstance GetPooledObject(GameObject prefab)
     {
@@ -213,6 +213,12 @@ public sealed class ObjectPool : MonoBehaviour
 
         if (this.dynamicPool || (!this.dynamicPool && this.IsValidPoolPrefab(prefab)))
         {
+            PoolObject limit = Array.Find(this.poolObjects, o => o.prefab == prefab);
+            if (limit != null && limit.limitInstances && this.poolInstances[prefab.name].Count >= limit.limitAmount)
+            {
+                return null;
+            }
+
             // The new instance goes into the list while instancesCount is not updated here, so
             // numbering uses the last stored count.
             PoolInstance p = this.CreatePoolInstance(prefab, Count(prefab));

@@ -85,9 +85,10 @@ public class PauseUiManager : SceneManagerBase
     protected override void ActivateScene()
     {
         // Grows the grid back to the Y scale saved in Start. The stats tween waits 0.15 seconds
-        // and only its completion enables input.
-        m_gridContainer.transform.DOScale(new Vector3(m_gridContainer.transform.localScale.x, gridYScaleVal, m_gridContainer.transform.localScale.z), 0.4f).SetEase(Ease.OutBounce);
-        statsContainerRect.DOAnchorPosY(statsAnchorYVal, 0.25f).SetEase(Ease.OutBounce).SetDelay(0.15f).OnComplete(OnIntroAnimComplete);
+        // and only its completion enables input. The tweens run on unscaled time, as time is
+        // stopped while paused.
+        m_gridContainer.transform.DOScale(new Vector3(m_gridContainer.transform.localScale.x, gridYScaleVal, m_gridContainer.transform.localScale.z), 0.4f).SetEase(Ease.OutBounce).SetUpdate(true);
+        statsContainerRect.DOAnchorPosY(statsAnchorYVal, 0.25f).SetEase(Ease.OutBounce).SetDelay(0.15f).SetUpdate(true).OnComplete(OnIntroAnimComplete);
         
     }
 
@@ -98,14 +99,14 @@ public class PauseUiManager : SceneManagerBase
 
     public void OnResumeClicked(RectTransform t)
     {
-        t.DOPunchScale(force, duration, vibrato, elasticity);
+        t.DOPunchScale(force, duration, vibrato, elasticity).SetUpdate(true);
         SoundManager.Instance.PlaySound("Menu/navigation");
         canvasGroup.interactable = false;
 
-        m_gridContainer.transform.DOScale(new Vector3(m_gridContainer.transform.localScale.x, 0, m_gridContainer.transform.localScale.z), 0.4f).SetEase(Ease.InBounce);
+        m_gridContainer.transform.DOScale(new Vector3(m_gridContainer.transform.localScale.x, 0, m_gridContainer.transform.localScale.z), 0.4f).SetEase(Ease.InBounce).SetUpdate(true);
         // Flips the current Y to move the stats panel back off screen, mirroring the offset set in
         // Start.
-        statsContainerRect.DOAnchorPosY(-statsContainerRect.anchoredPosition.y, 0.4f).SetEase(Ease.InBounce).OnComplete(StartCountdown);
+        statsContainerRect.DOAnchorPosY(-statsContainerRect.anchoredPosition.y, 0.4f).SetEase(Ease.InBounce).SetUpdate(true).OnComplete(StartCountdown);
        
     }
 
@@ -119,7 +120,7 @@ public class PauseUiManager : SceneManagerBase
 
     public void OnMuteBackgroundClicked(ButtonStateHandler stateHandler)
     {
-        stateHandler.transform.DOPunchScale(force, duration, vibrato, elasticity);
+        stateHandler.transform.DOPunchScale(force, duration, vibrato, elasticity).SetUpdate(true);
 
         SoundManager.Instance.PlaySound("Menu/navigation");
         SoundManager.Instance.ToggleBackgroundMute();
@@ -129,7 +130,7 @@ public class PauseUiManager : SceneManagerBase
 
     public void OnMuteSfxClicked(ButtonStateHandler stateHandler)
     {
-        stateHandler.transform.DOPunchScale(force, duration, vibrato, elasticity);
+        stateHandler.transform.DOPunchScale(force, duration, vibrato, elasticity).SetUpdate(true);
 
         SoundManager.Instance.PlaySound("Menu/navigation");
         SoundManager.Instance.ToggleSfxMute();
@@ -138,7 +139,7 @@ public class PauseUiManager : SceneManagerBase
 
     public void OnFinishRunClicked(RectTransform t)
     {
-        t.DOPunchScale(force, duration, vibrato, elasticity);
+        t.DOPunchScale(force, duration, vibrato, elasticity).SetUpdate(true);
         SoundManager.Instance.PlaySound("Menu/navigation");
         InitialiseEndGame();
        

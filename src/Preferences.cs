@@ -107,10 +107,7 @@ public class Preferences : MonoBehaviour
 			pauseResources = new ResourcesVO();
 		}
 		lastRunGameStats = GetLastRunGameStats();
-		if (resources == null)
-		{
-			resources = GetTotalResources();
-		}
+		resources = GetTotalResources();
 		pauseResources.tools = resources.tools + lastRunGameStats.tools;
 		pauseResources.supplies = resources.supplies + lastRunGameStats.supplies;
 		pauseResources.decorations = resources.decorations + lastRunGameStats.decorations;

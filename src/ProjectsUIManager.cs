@@ -539,7 +539,7 @@ public class ProjectsUIManager : SceneManagerBase {
                         BuildPanel.BuildButtonText.color = Colors.m_NorrinoRed;
                         BuildPanel.m_buildButtonImage.sprite = buildButtonSpriteDisable;
                         buildButtonSpriteState.pressedSprite = buildButtonSpriteDisablePressed;
-                        SoundManager.Instance.PlaySound(m_ProjectUncheckedSfx);
+                        SoundManager.Instance.PlaySound(m_ProjectCheckedSfx);
                     }
                     else
                     {
@@ -547,7 +547,7 @@ public class ProjectsUIManager : SceneManagerBase {
                         BuildPanel.BuildButtonText.color = Colors.m_NorrinoGreen;
                         BuildPanel.m_buildButtonImage.sprite = buildButtonSpriteNormal;
                         buildButtonSpriteState.pressedSprite = buildButtonSpritePressed;
-                        SoundManager.Instance.PlaySound(m_ProjectCheckedSfx);
+                        SoundManager.Instance.PlaySound(m_ProjectUncheckedSfx);
                     }
 
                     BuildPanel.m_buildButton.interactable = true;

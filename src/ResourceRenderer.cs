@@ -34,7 +34,7 @@ public class ResourceRenderer : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		m_transparentPrizeColor = new Color (m_prizeColor.r,m_prizeColor.r,m_prizeColor.b,0);
+		m_transparentPrizeColor = new Color (m_prizeColor.r,m_prizeColor.g,m_prizeColor.b,0);
 	}
 	
 	// Update is called once per frame

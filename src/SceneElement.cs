@@ -122,7 +122,8 @@ public class SceneElement : MonoBehaviour
 				float curSum = 0.0f;
 				for (int i = 0; i < segmentDef.m_ObstacleDatas.Length; i++)
 				{
-						if (segmentDef.m_ObstacleDatas [i] == null || segmentDef.m_ObstacleDatas [i].m_ObstaclePrefab == null) {
+						if (segmentDef.m_ObstacleDatas [i] == null || segmentDef.m_ObstacleDatas [i].m_ObstaclePrefab == null
+							|| segmentDef.m_ObstacleDatas [i].m_ObstaclePrefab.m_Extends.y > maxLength) {
 								continue;
 						}
 						curSum += segmentDef.m_ObstacleDatas [i].m_SpawnCurve.Evaluate (sceneProgress);

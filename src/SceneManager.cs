@@ -118,8 +118,9 @@ public class SceneManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Removes all scene elements back to front and subtracts their lengths, then marks the next
-    /// Update as a rebuild; content is held back for noContentDistance past the current distance.
+    /// Removes all scene elements back to front and subtracts the lengths that were counted (not
+    /// the tutorial element's), then marks the next Update as a rebuild; content is held back for
+    /// noContentDistance past the current distance.
     /// </summary>
     public void Rebuild(float noContentDistance)
     {
@@ -128,7 +129,8 @@ public class SceneManager : MonoBehaviour
         {
             SceneElement sElement = sceneElements[j];
             sElement.Cleanup(this);
-            m_TotalSceneLength -= sElement.Length;
+            if (sElement != uncountedElement)
+                m_TotalSceneLength -= sElement.Length;
             OnRemoveSceneElement(sElement.gameObject);
             sceneElements.RemoveAt(j);
         }
@@ -262,6 +264,8 @@ public class SceneManager : MonoBehaviour
                 else
                 {
                     Crashlytics.Log("Instantiation failed");
+                    // The pool gave nothing; trying again this frame would give nothing either.
+                    break;
                 }
             }
             else
@@ -386,6 +390,11 @@ public class SceneManager : MonoBehaviour
                 AddSegmentToScene(ref generatorInfo, addLength);
                 addedLength = true;
             }
+            else
+            {
+                // The pool gave nothing; trying again this frame would give nothing either.
+                break;
+            }
         }
 
         // The last element is never removed. After a removal the scan restarts from index 0.
@@ -450,6 +459,10 @@ public class SceneManager : MonoBehaviour
         {
             m_TotalSceneLength += generatorInfo.sceneElement.Length;
         }
+        else
+        {
+            uncountedElement = generatorInfo.sceneElement;
+        }
     }
 
     public void AddObstacle(SceneElement sceneElement, int lane, SceneSegment sceneSegment, float density)
@@ -489,6 +502,7 @@ public class SceneManager : MonoBehaviour
             if (candidateSceneObject.m_Extends.y > obstacleLookAheadCellCount)
             {
                 isOverlapped = false;
+                sceneElement.sceneObjects.Remove(candidate);
                 OnRemoveSceneObject(candidateSceneObject.gameObject);
             }
             else
@@ -530,14 +544,14 @@ public class SceneManager : MonoBehaviour
                 {
                     newObject = candidateSceneObject;
                 }
-                // Each retry doubles the multiplier, so the chance of giving up rises fast: with
-                // density 0.5 the first roll stops with chance 0.5, the second with 0.75.
-                if (Random.Range(0f, 1f) * densityEvaluatorMultiplier > density)
-                {
-                    noDensityFound = true;
-                }
-                densityEvaluatorMultiplier *= 2f;
             }
+            // Each retry doubles the multiplier, so the chance of giving up rises fast: with
+            // density 0.5 the first roll stops with chance 0.5, the second with 0.75.
+            if (Random.Range(0f, 1f) * densityEvaluatorMultiplier > density)
+            {
+                noDensityFound = true;
+            }
+            densityEvaluatorMultiplier *= 2f;
         }
         while (newObject == null && !noDensityFound);
 
@@ -745,4 +759,6 @@ public class SceneManager : MonoBehaviour
 
     private bool rebuildContent;
     private float noContentDistanceAfterRebuild = 0f;
+    // The element placed without adding its length (the tutorial), so a rebuild does not take it off.
+    private SceneElement uncountedElement;
 }

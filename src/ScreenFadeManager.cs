@@ -58,7 +58,7 @@ public class ScreenFadeManager : SceneManagerBase
         if (!isTweening)
         {
             isTweening = true;
-            canvasGroup.DOFade(0f, fadeTime).OnComplete(FadeOutComplete);
+            canvasGroup.DOFade(0f, fadeTime).SetUpdate(true).OnComplete(FadeOutComplete);
         }
     }
 
@@ -80,7 +80,8 @@ public class ScreenFadeManager : SceneManagerBase
         if(!isTweening)
         {
             isTweening = true;
-            canvasGroup.DOFade(1f, fadeTime).OnComplete(FadeInComplete);
+            // Unscaled time, so the fade also runs from the pause screen, where time is stopped.
+            canvasGroup.DOFade(1f, fadeTime).SetUpdate(true).OnComplete(FadeInComplete);
         }
     }
 

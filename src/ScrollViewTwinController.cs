@@ -37,9 +37,11 @@ public class ScrollViewTwinController : MonoBehaviour, IEventSystemHandler, IEnd
 	public void UpdateTwin() {
 		// Update twin
 		if (twinScrollRectSnap) {
-			// The twin takes our active page index. That index must be within the twin's own page
-			// count, or the twin logs an error.
-			twinScrollRectSnap.ScrollToHorizontalIndex (scrollRectSnap.ActiveHorizontalIndex);
+			// The twin takes our active page index, or without our own snap the twin's page nearest
+			// our position. That index must be within the twin's own page count, or the twin logs
+			// an error.
+			twinScrollRectSnap.ScrollToHorizontalIndex (scrollRectSnap ? scrollRectSnap.ActiveHorizontalIndex
+				: Mathf.RoundToInt (scrollRect.horizontalNormalizedPosition * (twinScrollRectSnap.screensHorizontally - 1)));
 		} else {
 			// twin doesn't snap, so update horizontal normalized position directly.
 			twinScrollRect.horizontalNormalizedPosition = scrollRect.horizontalNormalizedPosition;

@@ -218,10 +218,11 @@ public class Spline : MonoBehaviour
                     {
                         nodes[i].GetComponent<SplineNode>().inStrength = _len;
 
-                        _len = length*(nodes[i].GetComponent<SplineNode>().end - nodes[i].GetComponent<SplineNode>().start);
-
-                        nodes[i].GetComponent<SplineNode>().outStrength = _len;
+                        nodes[i].GetComponent<SplineNode>().outStrength = length*(nodes[i].GetComponent<SplineNode>().end - nodes[i].GetComponent<SplineNode>().start);
                     }
+
+                    // Kept for the next node's inStrength even when this node keeps its own strengths.
+                    _len = length*(nodes[i].GetComponent<SplineNode>().end - nodes[i].GetComponent<SplineNode>().start);
                 }
             }
         }
@@ -370,7 +371,7 @@ public class Spline : MonoBehaviour
 
     /// <summary>
     /// Maps a global ratio, clamped to [0, 1], to a segment index and writes the local ratio to _a.
-    /// Only segments starting at the first nodes.Length - 1 nodes are scanned; if none contains _t,
+    /// A closed spline also scans its closing segment from the last node; if none contains _t,
     /// segment 0 with _a = 0 is returned.
     /// </summary>
     int GetPart(float _t, ref float _a)
@@ -381,7 +382,7 @@ public class Spline : MonoBehaviour
 
         _a = 0f;
 
-        for (int i = 0; i < nodes.Length - 1; i++)
+        for (int i = 0; i < nodes.Length - 1 + (isClosed ? 1 : 0); i++)
         {
             _node = nodes[i].GetComponent<SplineNode>();
 

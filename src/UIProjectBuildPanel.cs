@@ -82,7 +82,7 @@ public class UIProjectBuildPanel : MonoBehaviour
 		if (m_zolliContainer.anchorMin.x == 0) {
 			m_startAnchoredPosition = new Vector2 (m_targetXAnchorPos * -1f + m_projectHintRect.rect.width, m_projectHintRect.anchoredPosition.y);
 		} else {
-			m_startAnchoredPosition = new Vector2 (m_targetXAnchorPos * -1f - m_projectHintRect.rect.width, m_zolliContainer.anchoredPosition.y);
+			m_startAnchoredPosition = new Vector2 (m_targetXAnchorPos * -1f - m_projectHintRect.rect.width, m_projectHintRect.anchoredPosition.y);
 		}
 
 		m_projectHintRect.anchoredPosition = m_startAnchoredPosition;

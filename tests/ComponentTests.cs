@@ -46,6 +46,13 @@ public class ComponentTests
         AssertNear(new Vector3(6.5f, 0f, -2.4f), pos);
         spline.EvalForLine(0.65f, -1, ref pos, ref rot, ref a);
         AssertNear(new Vector3(6.5f, 0f, 2.4f), pos);
+
+        // Closed, the last node's segment runs back to the first (no tangents: a straight blend).
+        spline.nodes = new[] { SplineNode(0f, 0f, 0.15f, 0f, 0f), SplineNode(3f, 0.15f, 0.5f, 0f, 0f), SplineNode(10f, 0.5f, 1f, 0f, 0f) };
+        spline.isClosed = true;
+        spline.EvalForLine(0.75f, 1, ref pos, ref rot, ref a);
+        AssertNear(new Vector3(5f, 0f, 0f), pos);
+        Assert.Equal(0.5f, a, 3);
     }
 
     [Fact]
@@ -64,6 +71,22 @@ public class ComponentTests
         game.Wait(0.5f);
         Assert.Equal(new Vector3(5f, 0f, 0f), move.transform.localPosition);
         Assert.False(move.enabled);
+
+        // A separate target under a turned, scaled parent moves in its parent's space; the mover stays.
+        Transform parent = new GameObject("Parent").transform;
+        parent.rotation = Quaternion.Euler(0f, 90f, 0f);
+        parent.localScale = new Vector3(2f, 2f, 2f);
+        Transform target = new GameObject("Target").transform;
+        target.parent = parent;
+        AutoMoveToPosition driver = new GameObject("Driver").AddComponent<AutoMoveToPosition>();
+        driver.m_Target = target;
+        driver.m_TranslateX = true;
+        driver.m_TranslateTarget = new Vector3(5f, 0f, 0f);
+        driver.m_MoveUnitsPerSecond = new Vector3(10f, 10f, 10f);
+        game.Wait(1f);
+        Assert.Equal(new Vector3(5f, 0f, 0f), target.localPosition);
+        Assert.Equal(Vector3.zero, driver.transform.position);
+        Assert.False(driver.enabled);
     }
 
     [Fact]
@@ -166,6 +189,13 @@ public class ComponentTests
         player.transform.position = new Vector3(0f, 0f, 20f);
         game.Wait(1.5f);
         Assert.Equal(Vector3.zero, door.transform.position);
+
+        // Leaving while the doors still open: they close once open.
+        player.transform.position = Vector3.zero;
+        game.Wait(0.3f);
+        player.transform.position = new Vector3(0f, 0f, 20f);
+        game.Wait(3f);
+        Assert.Equal(Vector3.zero, door.transform.position);
     }
 
     [Fact]
@@ -245,5 +275,37 @@ public class ComponentTests
         Assert.Same(first, reused);
         Assert.Same(boop, reused.clip);
         Assert.Equal(2, pool.GetComponents<AudioSource>().Length);
+
+        // A source stopped while playing leaves the running list: once it has expired, a source
+        // started after it is still recycled when it finishes.
+        AudioPool expiring = new GameObject("Expiring").AddComponent<AudioPool>();
+        Build.Set(expiring, "m_timeToLive", 0.5f);
+        expiring.InstantiateAudioSource(AudioClip.Create("long", 441000, 1, 44100, false)).Play();
+        AudioSource after = expiring.InstantiateAudioSource(AudioClip.Create("second", 44100, 1, 44100, false));
+        after.Play();
+        expiring.StopPoolObject("long");
+        game.Wait(1.2f);
+        Assert.Same(after, expiring.InstantiateAudioSource(beep));
+        Assert.Single(expiring.GetComponents<AudioSource>());
+    }
+
+    [Fact]
+    public void BuildPanelHintStartsMirroredOffScreenAtItsOwnHeight()
+    {
+        new GameHost();
+        GameObject go = Build.Ui("BuildPanel", null, 1000f, 1400f).gameObject;
+        go.SetActive(false);
+        UIProjectBuildPanel panel = go.AddComponent<UIProjectBuildPanel>();
+        Image hint = Build.Picture(go.transform, "Hint", null, 900f, 300f);
+        hint.rectTransform.anchoredPosition = new Vector2(100f, -200f);
+        panel.m_projectHintButton = hint.gameObject.AddComponent<Button>();
+        RectTransform character = Build.Ui("Character", hint.transform, 300f, 300f, -150f, 40f, 1f);
+        Build.Set(panel, "m_projectHintContainer", hint);
+        Build.Set(panel, "m_zolliContainer", character);
+        Build.Set(panel, "m_speechBubbleImage", Build.Picture(character, "Bubble"));
+        go.SetActive(true);
+
+        // The character anchored right: the hint starts one width further left than its mirror.
+        Assert.Equal(new Vector2(-1000f, -200f), hint.rectTransform.anchoredPosition);
     }
 }

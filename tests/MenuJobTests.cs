@@ -49,6 +49,8 @@ public class MenuJobTests
         GameHost game = TestGame.Start(RuntimePlatform.WindowsPlayer, null, true);
         game.StartRun();
         Assert.True(game.WaitFor(() => GameManager.Instance.gameStatsVO.coins > 0, 15f));
+        // Totals changed since they were last read (as the debug options do) show in the grid.
+        TestGame.SetTotals(0f, 25f, 0f);
 
         Assert.True(game.Click("Pause"));
         GameStatsVO run = GameManager.Instance.gameStatsVO;
@@ -59,6 +61,7 @@ public class MenuJobTests
         Assert.Equal(points, run.Points);
         Assert.Equal(N0(points), TextOf("PointsValue"));
         Assert.Equal(N0(run.coins), TextOf("CoinsValue"));
+        Assert.Equal(Mathf.Clamp01((25f + run.tools - 20f) / 10f), TestGame.Find<RectTransform>("ToolsMask3").anchorMax.x, 3);
 
         Assert.True(game.Click("Resume"));
         Assert.False(game.Click("Resume"));
@@ -91,6 +94,7 @@ public class MenuJobTests
         PlayerPrefs.SetInt(Preferences.localHighscore, 500);
         PlayerPrefs.SetFloat(Preferences.resourcesTools, 5f);
         game.StartRun();
+        Assert.True(game.WaitFor(() => GameManager.Instance.gameStatsVO.coins > 0, 15f));
         game.Swipe(InputController.SwipeDirection.left);
         RunUntilGameOver(game);
 
@@ -100,6 +104,8 @@ public class MenuJobTests
         int shown = int.Parse(TextOf("ScoreValue"), NumberStyles.AllowThousands, NumberFormatter.Culture_deDE);
         Assert.InRange(shown, run.PointsBase + 1, run.Points - 1);
         Assert.True(game.WaitFor(() => TextOf("ScoreValue") == N0(run.Points), 3f));
+        Assert.True(run.coins > 0f);
+        Assert.Equal(N0(run.coins), TextOf("CoinsValue"));
 
         Assert.Equal(run.Points, Preferences.GetLocalHighScore());
         IScore[] board = null;
@@ -139,6 +145,10 @@ public class MenuJobTests
         Assert.Equal(2, pages.ActiveHorizontalIndex);
         Assert.True(game.Tap("Tile_bridge"));
         Assert.Equal(3, pages.ActiveHorizontalIndex);
+        // The tile strip has no snap of its own: dragged to its start, the pages follow.
+        Assert.True(game.Drag("ProjectTilesView", 1000f));
+        Assert.Equal(0, pages.ActiveHorizontalIndex);
+        Assert.True(game.Tap("Tile_bridge"));
         Assert.False(game.Click("RightArrow"));
         Assert.Contains("ToolsProgress[bar_short], ToolsCost[cost_missing]", game.Screen());
 

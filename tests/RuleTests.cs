@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -259,6 +260,40 @@ public class RuleTests
     }
 
     //=============================================================================
+    // SceneManager
+
+    [Fact]
+    public void ARebuildDuringTheTutorialTakesOffOnlyTheCountedLengths()
+    {
+        GameHost game = TestGame.Start();
+        Assert.True(game.WaitFor(() => game.Click("Play"), 5f));
+        Assert.True(game.WaitFor(() => GameManager.Instance.gameState == GameManager.GameState.tutorial, 10f));
+        SceneManager track = SceneManager.Instance;
+        Assert.StartsWith("TutorialSegment", track.sceneElements[0].name);
+        int firstCounted = (int)track.sceneElements[1].Progress;
+
+        track.Rebuild(track.Balancing.m_NoContentAfterCollision);
+        Assert.Equal(firstCounted, track.m_TotalSceneLength);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void APoolThatGivesNothingStopsTheTrackGrowingNotTheFrames()
+    {
+        GameHost game = StartRun();
+        SceneManager track = SceneManager.Instance;
+        track.Balancing.enableCollisions = false;
+        ObjectPool empty = new GameObject("EmptyPool").AddComponent<ObjectPool>();
+        empty.poolObjects = new ObjectPool.PoolObject[0];
+        track.objectPools.exteriors = empty;
+        track.objectPools.sceneElements = empty;
+
+        Assert.True(Task.Run(() => game.Wait(5f)).Wait(TimeSpan.FromSeconds(60)), "the track builder never ended its frame");
+        Assert.Equal(GameManager.GameState.running, GameManager.Instance.gameState);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    //=============================================================================
     // First commit: flow, resources, track, jump arcs, points
 
     [Fact]
@@ -344,6 +379,16 @@ public class RuleTests
         track.m_LaneCount = 4;
         track.m_LineWidth = 1f;
         Assert.Equal(new[] { -1.5f, -0.5f, 0.5f, 1.5f }, new[] { 0, 1, 2, 3 }.Select(l => track.GetLaneOffset(l).x));
+
+        // An obstacle longer than the cells left is neither weighed nor picked: only the collectable comes.
+        new GameHost();
+        Obstacle truck = new GameObject("Truck").AddComponent<Obstacle>();
+        truck.m_Extends = new IntVector2(1, 3);
+        SegmentDefinition cells = ScriptableObject.CreateInstance<SegmentDefinition>();
+        cells.m_ObstacleDatas = new[] { new SegmentDefinition.ObstacleData { m_SpawnCurve = Build.Constant(5f), m_ObstaclePrefab = truck } };
+        cells.m_CollectableData = new SegmentDefinition.CollectableData { m_SpawnCurve = Build.Constant(1f) };
+        SceneElement element = new GameObject("Element").AddComponent<SceneElement>();
+        Assert.All(Enumerable.Range(0, 20), i => Assert.Equal(CellContent.ECellContentType.COLLECTABLE, element.EvaluateCellContentType(cells, 0f, 2f)));
     }
 
     [Fact]

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -54,6 +55,10 @@ public class RunJobTests
         Assert.True(game.WaitFor(() => game.State == AppState.MainMenu, 3f));
         Assert.InRange(Time.time, 2f, 2.2f);
         Assert.Contains("buttons: \n", game.Screen());
+        // A centred item among the sliding ones keeps its place, and the slides after it still run.
+        Assert.True(game.WaitFor(() => Object.FindObjectOfType<MainMenuManager>() != null, 1f));
+        MainMenuManager menu = Object.FindObjectOfType<MainMenuManager>();
+        menu.xAnimationTransforms.Insert(0, Build.Ui("Centred", menu.transform, 100f, 100f, 0f, 300f));
         game.Wait(1.5f);
         string screen = game.Screen();
         Assert.Contains("HighscoreValue: 1.234", screen);
@@ -187,6 +192,17 @@ public class RunJobTests
         Assert.True(Runner.transform.position.y > 0.5f);
         game.Wait(1.5f);
         Assert.Equal(0f, Runner.transform.position.y, 3);
+        // A touch the system cancels after its swipe leaves the next touch free to swipe.
+        Vector2 start = new Vector2(540f, 960f);
+        Input.SetTouches(new Touch { phase = TouchPhase.Began, position = start });
+        game.Frame();
+        Input.SetTouches(new Touch { phase = TouchPhase.Moved, position = start + Vector2.left * 200f });
+        game.Frame();
+        Input.SetTouches(new Touch { phase = TouchPhase.Canceled, position = start + Vector2.left * 200f });
+        game.Frame();
+        game.Swipe(InputController.SwipeDirection.left);
+        game.Wait(0.5f);
+        Assert.Equal(-outer, Runner.transform.position.x, 2);
         Assert.Empty(Engine.Exceptions);
 
         game = TestGame.Start(RuntimePlatform.WindowsPlayer, tutorialDone: true);
@@ -219,9 +235,30 @@ public class RunJobTests
         game.Frame();
         Assert.Contains("Coins: Coins: 1", game.Screen());
 
-        Assert.True(game.WaitFor(() => Stats.tools + Stats.supplies + Stats.decorations > 0f, 40f));
+        // The runner is put onto the next resource pickup on the ground ahead; it is taken in the next frame.
+        Collectable special = null;
+        Assert.True(game.WaitFor(() => (special = Object.FindObjectsOfType<Collectable>().FirstOrDefault(c => c.type != Collectable.EItemType.COIN
+            && c.transform.position.y < 1f && c.transform.position.z > Runner.transform.position.z + 5f)) != null, 40f));
+        Runner.transform.position = new Vector3(special.transform.position.x, Runner.transform.position.y, special.transform.position.z);
+        game.Frame();
         Assert.Equal(2f, Stats.tools + Stats.supplies + Stats.decorations);
         Assert.True(SoundPlaying("Tool_") || SoundPlaying("Supply_") || SoundPlaying("Decoration_"));
+
+        // A turned jump volume lays its whole arc, as its straight coins, along its own axis.
+        CoinVolume volume = new GameObject("TurnedJump").AddComponent<CoinVolume>();
+        volume.m_IsJumpVolume = true;
+        volume.m_SpawnCoins = true;
+        volume.m_CoinMultiplier = 1f;
+        volume.m_Extends = new Vector3(1f, 0f, 30f);
+        volume.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+        List<CoinVolume.CollectableData> coins = new List<CoinVolume.CollectableData>();
+        foreach (bool ahead in new[] { true, false })
+        {
+            volume.m_JumpCurveAhead = ahead;
+            volume.GenerateObjects(null, volume.gameObject, ref coins);
+            Assert.Contains(coins, c => c.position.y > 1f);
+            Assert.All(coins, c => Assert.Equal(0f, c.position.z, 3));
+        }
         Assert.Empty(Engine.Exceptions);
     }
 

@@ -1,5 +1,6 @@
 // Stand-in for DOTween (DG.Tweening): tweens and sequences that really move their values. They advance on
-// unscaled time (Engine.Step calls DOTween.Update) and die quietly when their target is destroyed.
+// scaled time, or on unscaled time after SetUpdate(true) (Engine.Step calls DOTween.Update), and die quietly
+// when their target is destroyed.
 using System;
 using System.Collections.Generic;
 using DG.Tweening.Core;
@@ -32,6 +33,7 @@ namespace DG.Tweening
         internal bool m_Complete;
         internal bool m_Started;
         internal bool m_InSequence;
+        internal bool m_IndependentUpdate;
 
         internal virtual float FullDuration
         {
@@ -189,7 +191,7 @@ namespace DG.Tweening
             return count;
         }
 
-        internal static void Update(float dt)
+        internal static void Update(float dt, float unscaledDt)
         {
             foreach (Tween t in s_Tweens.ToArray())
             {
@@ -200,7 +202,7 @@ namespace DG.Tweening
                     t.m_Active = false;
                     continue;
                 }
-                t.Advance(dt);
+                t.Advance(t.m_IndependentUpdate ? unscaledDt : dt);
             }
             s_Tweens.RemoveAll(t => !t.m_Active || t.m_InSequence);
         }
@@ -224,6 +226,15 @@ namespace DG.Tweening
         {
             t.m_Ease = ease;
             t.m_Overshoot = overshoot;
+            return t;
+        }
+
+        /// <summary>
+        /// An independent tween ignores Time.timeScale.
+        /// </summary>
+        public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween
+        {
+            t.m_IndependentUpdate = isIndependentUpdate;
             return t;
         }
 

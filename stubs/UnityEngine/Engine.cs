@@ -108,7 +108,7 @@ namespace UnityEngine
             s_Phase = Phase.Coroutines;
             RunCoroutines(false);
             FlushDestroys();
-            DG.Tweening.DOTween.Update(Time.unscaledDeltaTime);
+            DG.Tweening.DOTween.Update(Time.deltaTime, Time.unscaledDeltaTime);
             s_Phase = Phase.LateUpdate;
             SendToStarted(m => m.LateUpdate);
             FlushDestroys();
