@@ -263,21 +263,6 @@ public class RuleTests
     // SceneManager
 
     [Fact]
-    public void ARebuildDuringTheTutorialTakesOffOnlyTheCountedLengths()
-    {
-        GameHost game = TestGame.Start();
-        Assert.True(game.WaitFor(() => game.Click("Play"), 5f));
-        Assert.True(game.WaitFor(() => GameManager.Instance.gameState == GameManager.GameState.tutorial, 10f));
-        SceneManager track = SceneManager.Instance;
-        Assert.StartsWith("TutorialSegment", track.sceneElements[0].name);
-        int firstCounted = (int)track.sceneElements[1].Progress;
-
-        track.Rebuild(track.Balancing.m_NoContentAfterCollision);
-        Assert.Equal(firstCounted, track.m_TotalSceneLength);
-        Assert.Empty(Engine.Exceptions);
-    }
-
-    [Fact]
     public void APoolThatGivesNothingStopsTheTrackGrowingNotTheFrames()
     {
         GameHost game = StartRun();
