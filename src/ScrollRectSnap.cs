@@ -208,7 +208,7 @@ public class ScrollRectSnap : MonoBehaviour, IEventSystemHandler, IDragHandler, 
 	}
 	
 	// Find the internal storage point closest to a horizontal value.
-	private int FindNearestH (float f) {
+	public int FindNearestH (float f) {
 		float distance = Mathf.Infinity;
 		int output = 0;
 		

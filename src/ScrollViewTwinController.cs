@@ -41,7 +41,7 @@ public class ScrollViewTwinController : MonoBehaviour, IEventSystemHandler, IEnd
 			// our position. That index must be within the twin's own page count, or the twin logs
 			// an error.
 			twinScrollRectSnap.ScrollToHorizontalIndex (scrollRectSnap ? scrollRectSnap.ActiveHorizontalIndex
-				: Mathf.RoundToInt (scrollRect.horizontalNormalizedPosition * (twinScrollRectSnap.screensHorizontally - 1)));
+				: twinScrollRectSnap.FindNearestH (scrollRect.horizontalNormalizedPosition));
 		} else {
 			// twin doesn't snap, so update horizontal normalized position directly.
 			twinScrollRect.horizontalNormalizedPosition = scrollRect.horizontalNormalizedPosition;
